@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using SharedStructure;
+using SharedStructure.CommonData.Sessions;
+using SharedStructure.ModelBase;
+using HttpService;
+using HttpService.Models;
+using HttpService.Models.Response;
+using MainContent.Utils;
+using SharedStructure.Controls.AlertWindow;
+
+namespace MainContent.Controls
+{
+    /// <summary>
+    /// CommentControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class CommentControl : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML: a text box inside a border above an items list.
+        /// </summary>
+        public CommentControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

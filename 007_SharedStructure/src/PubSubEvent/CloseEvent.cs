@@ -1,0 +1,9 @@
+using Prism.Events;
+
+namespace SharedStructure.PubSubEvent
+{
+    /// <summary>
+    /// There is no payload; subscribers only learn that the event fired.
+    /// </summary>
+    public class CloseEvent : PubSubEvent { }
+}

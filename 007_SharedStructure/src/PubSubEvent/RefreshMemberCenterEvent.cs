@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace SharedStructure.PubSubEvent
+{
+    /// <summary>
+    /// 刷新会员中心
+    /// </summary>
+    public class RefreshMemberCenterEvent : PubSubEvent
+    {
+    }
+}
