@@ -10,7 +10,7 @@ namespace Utilities.JsonTools
         /// <summary>
         /// 对象转Json格式字符串
         /// </summary>
-        public static string ObjectToJson(object obj)
+        public static string ObjectToJson(this object obj)
         {
             var jsonSerializer = new DataContractJsonSerializer(obj.GetType());
             MemoryStream stream = new MemoryStream();
@@ -27,7 +27,7 @@ namespace Utilities.JsonTools
         /// <typeparam name="T"></typeparam>
         /// <param name="jsonString"></param>
         /// <returns></returns>
-        public static T JsonToObject<T>(string jsonString)
+        public static T JsonToObject<T>(this string jsonString)
         {
             try
             {

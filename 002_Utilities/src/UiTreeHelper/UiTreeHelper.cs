@@ -5,7 +5,7 @@ using System.Windows.Media;
 
 namespace Utilities.UiTreeHelper
 {
-    public class UiTreeHelper
+    public static class UiTreeHelper
     {
         /// <summary>
         /// 查找子类控件
@@ -54,7 +54,7 @@ namespace Utilities.UiTreeHelper
         /// <typeparam name="T"></typeparam>
         /// <param name="from"></param>
         /// <returns></returns>
-        public static T FindVisualParent<T>(DependencyObject from) where T : DependencyObject
+        public static T FindVisualParent<T>(this DependencyObject from) where T : DependencyObject
         {
             try
             {

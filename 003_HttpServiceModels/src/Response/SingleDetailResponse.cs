@@ -1,4 +1,3 @@
-using HttpService.Event;
 using Prism.Events;
 using System;
 using System.Collections.ObjectModel;
