@@ -5,7 +5,7 @@ using System.Windows;
 using Prism.Modularity;
 using Prism.Unity;
 using Prism.Mvvm;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using LeftNavigation;
 using TopActionBar;
 

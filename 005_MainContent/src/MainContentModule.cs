@@ -1,6 +1,6 @@
 using Prism.Modularity;
 using Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows;
 using MainContent.View;
 using MainContent.View.Download;

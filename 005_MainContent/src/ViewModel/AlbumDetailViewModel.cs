@@ -4,7 +4,6 @@ using HttpService.Models.Request;
 using HttpService.Models.Response;
 using Prism.Commands;
 using Prism.Events;
-using Prism.Ioc;
 using Prism.Regions;
 using SharedStructure;
 using SharedStructure.CommonData;
