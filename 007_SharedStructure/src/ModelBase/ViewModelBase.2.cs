@@ -32,10 +32,8 @@ namespace SharedStructure.ModelBase
     /// and the login events are static, so every derived view model sees and edits the same queue
     /// and session.
     /// </summary>
-    public class ViewModelBase : BindableBase, INavigationAware
+    public partial class ViewModelBase : BindableBase, INavigationAware
     {
-        protected IEventAggregator EventAggregator;
-        protected IRegionManager RegionManager;
         /// <summary>
         /// Id of the track playing now; 0 means nothing is playing. NextPlayCommand,
         /// ShowCurrentPlay and the duplicate check read it, so it has to be kept in step with the
