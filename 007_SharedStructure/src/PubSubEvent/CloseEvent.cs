@@ -5,5 +5,5 @@ namespace SharedStructure.PubSubEvent
     /// <summary>
     /// There is no payload; subscribers only learn that the event fired.
     /// </summary>
-    public class CloseEvent : PubSubEvent { }
+    public class CloseEvent : Prism.Events.PubSubEvent { }
 }

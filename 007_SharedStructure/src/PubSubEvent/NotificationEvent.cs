@@ -5,7 +5,7 @@ namespace SharedStructure.PubSubEvent
     /// <summary>
     /// 刷新服务拿到通知
     /// </summary>
-    public class NotificationEvent : PubSubEvent
+    public class NotificationEvent : Prism.Events.PubSubEvent
     {
     }
 }

@@ -5,7 +5,7 @@ namespace SharedStructure.PubSubEvent
     /// <summary>
     /// 播放下一首事件
     /// </summary>
-    public class PlayNextEvent : PubSubEvent
+    public class PlayNextEvent : Prism.Events.PubSubEvent
     {
     }
 }

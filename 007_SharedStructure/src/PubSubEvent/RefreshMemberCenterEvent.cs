@@ -5,7 +5,7 @@ namespace SharedStructure.PubSubEvent
     /// <summary>
     /// 刷新会员中心
     /// </summary>
-    public class RefreshMemberCenterEvent : PubSubEvent
+    public class RefreshMemberCenterEvent : Prism.Events.PubSubEvent
     {
     }
 }
