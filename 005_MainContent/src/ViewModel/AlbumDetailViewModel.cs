@@ -7,7 +7,6 @@ using Prism.Events;
 using Prism.Regions;
 using SharedStructure;
 using SharedStructure.CommonData;
-using SharedStructure.Common;
 using SharedStructure.ModelBase;
 using SharedStructure.PubSubEvent;
 using Microsoft.Practices.ObjectBuilder2;
@@ -325,7 +324,7 @@ namespace MainContent.ViewModel
             EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Visible);
             HttpFactory.GetAlbumDetail(new AlbumDetailRequest
             {
-                header = new Header { dorsaLorId = Sessions.userInfo.dorsaLorId },
+                header = new Header { sonySelectId = Sessions.userInfo.sonySelectId },
                 content = new AlbumDetailRequestContent
                 {
                     albumId = id
@@ -604,7 +603,7 @@ namespace MainContent.ViewModel
           {
               // Commenting, following, playing all and liking all need a logged-in session.
               // Without one, they open the login view instead.
-              if (string.IsNullOrEmpty(Sessions.userInfo.dorsaLorId))
+              if (string.IsNullOrEmpty(Sessions.userInfo.sonySelectId))
               {
                   Login();
                   return;
@@ -618,7 +617,7 @@ namespace MainContent.ViewModel
               {
                   header = new Header
                   {
-                      dorsaLorId = Sessions.userInfo.dorsaLorId
+                      sonySelectId = Sessions.userInfo.sonySelectId
                   },
                   content = new SaveAlbumCommentRequestContent
                   {
@@ -640,7 +639,7 @@ namespace MainContent.ViewModel
         /// </summary>
         public ICommand CollectionCommand => _collectionCommand ?? (_collectionCommand = new DelegateCommand<object>((item) =>
           {
-              if (string.IsNullOrEmpty(Sessions.userInfo.dorsaLorId))
+              if (string.IsNullOrEmpty(Sessions.userInfo.sonySelectId))
               {
                   Login();
                   return;
@@ -657,7 +656,7 @@ namespace MainContent.ViewModel
                       {
                           header = new Header
                           {
-                              dorsaLorId = Sessions.userInfo.dorsaLorId
+                              sonySelectId = Sessions.userInfo.sonySelectId
                           },
                           content = new MusicFollowRequestContent
                           {
@@ -683,7 +682,7 @@ namespace MainContent.ViewModel
                       {
                           header = new Header
                           {
-                              dorsaLorId = Sessions.userInfo.dorsaLorId
+                              sonySelectId = Sessions.userInfo.sonySelectId
                           },
                           content = new MusicFollowRequestContent
                           {
@@ -711,7 +710,7 @@ namespace MainContent.ViewModel
         /// </summary>
         public ICommand PlayAlbumAllCommand => _playAlbumAllCommand ?? (_playAlbumAllCommand = new DelegateCommand(() =>
           {
-              if (string.IsNullOrEmpty(Sessions.userInfo.dorsaLorId))
+              if (string.IsNullOrEmpty(Sessions.userInfo.sonySelectId))
               {
                   Login();
                   return;
@@ -758,7 +757,7 @@ namespace MainContent.ViewModel
         /// </summary>
         public ICommand ThumbUpCommand => _thumbUpCommand ?? (_thumbUpCommand = new DelegateCommand<AlbumCommentContentItemItem>((item) =>
           {
-              if (string.IsNullOrEmpty(Sessions.userInfo.dorsaLorId))
+              if (string.IsNullOrEmpty(Sessions.userInfo.sonySelectId))
               {
                   Login();
                   return;
@@ -770,7 +769,7 @@ namespace MainContent.ViewModel
               {
                   header = new Header
                   {
-                      dorsaLorId = Sessions.userInfo.dorsaLorId
+                      sonySelectId = Sessions.userInfo.sonySelectId
                   },
                   content = new CommentThumbUpContent
                   {
@@ -821,7 +820,7 @@ namespace MainContent.ViewModel
                         {
                             header = new Header
                             {
-                                dorsaLorId = Sessions.userInfo.dorsaLorId
+                                sonySelectId = Sessions.userInfo.sonySelectId
                             },
                             content = new AlbumCommentRequestContent
                             {
