@@ -8,7 +8,6 @@ using HttpService;
 using HttpService.Models;
 using HttpService.Models.Response;
 using MainContent.Utils;
-using SharedStructure.Controls.AlertWindow;
 
 namespace MainContent.Controls
 {

@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Prism.Regions;
 using SharedStructure;
-using SharedStructure.Message;
-using SharedStructure.TabNav;
 using Utilities.UiTreeHelper;
 
 namespace MainContent.View

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using SharedStructure;
-using SharedStructure.Message;
-using SharedStructure.TabNav;
 
 namespace MainContent.View
 {

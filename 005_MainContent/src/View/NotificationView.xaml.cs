@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using SharedStructure;
-using SharedStructure.Message;
 
 namespace MainContent.View
 {

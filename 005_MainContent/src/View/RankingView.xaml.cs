@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using SharedStructure.Controls;
-using SharedStructure.Message;
 using Utilities.UiTreeHelper;
 using Application = System.Windows.Application;
 using SizeChangedEventArgs = System.Windows.SizeChangedEventArgs;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using SharedStructure;
-using SharedStructure.Message;
 
 namespace MainContent.View
 {

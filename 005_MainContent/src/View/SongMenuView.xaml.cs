@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using SharedStructure.Controls;
-using SharedStructure.Message;
-using SharedStructure.TabNav;
 using Utilities.UiTreeHelper;
 using Application = System.Windows.Application;
 using Mouse = System.Windows.Input.Mouse;

@@ -22,7 +22,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Utilities.LogHelper;
 using Utilities.UiTreeHelper;
-using Utilities.UiTreeHelper.Converter;
 
 namespace MainContent.ViewModel
 {

@@ -20,7 +20,6 @@ using System.Windows.Threading;
 using HttpService;
 using HttpService.Models;
 using HttpService.Models.Response;
-using MainContent.IRegion;
 using MainContent.Utils;
 using SharedStructure.PubSubEvent;
 
