@@ -2,6 +2,7 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
 using SharedStructure;
+using CommonData = SharedStructure.CommonData;
 using SharedStructure.PubSubEvent;
 using System;
 using System.IO;

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using SharedStructure;
-using SharedStructure.CommonData.Sessions;
+using static SharedStructure.CommonData.Sessions;
 using SharedStructure.ModelBase;
 using HttpService;
 using HttpService.Models;

@@ -6,6 +6,7 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
 using SharedStructure;
+using CommonData = SharedStructure.CommonData;
 using SharedStructure.ModelBase;
 using SharedStructure.PubSubEvent;
 using System;

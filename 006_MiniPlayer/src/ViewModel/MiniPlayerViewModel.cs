@@ -4,6 +4,7 @@ using Prism.Interactivity.InteractionRequest;
 using Prism.Regions;
 using HttpService.Models.Response;
 using SharedStructure;
+using CommonData = SharedStructure.CommonData;
 using SharedStructure.Controls;
 using SharedStructure.PubSubEvent;
 using ViewModelBase = SharedStructure.ModelBase.ViewModelBase;

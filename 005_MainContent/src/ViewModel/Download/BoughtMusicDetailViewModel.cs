@@ -5,7 +5,7 @@ using HttpService.Models.Response;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
-using SharedStructure.CommonData.Sessions;
+using static SharedStructure.CommonData.Sessions;
 using SharedStructure.ModelBase;
 using SharedStructure.PubSubEvent;
 using System;

@@ -11,7 +11,7 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
 using SharedStructure;
-using SharedStructure.CommonData.Sessions;
+using static SharedStructure.CommonData.Sessions;
 using SharedStructure.ModelBase;
 using System.Windows;
 using System.Windows.Data;

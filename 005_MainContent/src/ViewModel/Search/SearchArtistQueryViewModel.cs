@@ -5,6 +5,7 @@ using HttpService.Models.Response;
 using Prism.Events;
 using Prism.Regions;
 using SharedStructure;
+using CommonData = SharedStructure.CommonData;
 using SharedStructure.ModelBase;
 
 namespace MainContent.ViewModel.Search
