@@ -74,11 +74,11 @@ namespace SharedStructure.AttachedProperties
                 {
                     // 执行命令ICommand
                     ICommand command = dataGrid.GetValue(MouseDoubleClickCommandProperty) as ICommand;
-                    // The parameter is the DataGridRow container, not its data item. The event is
-                    // marked handled whenever a row was hit, even if no command runs.
-                    if (command != null && command.CanExecute(dataGridRow))
+                    // The parameter is the row's data item. The event is marked handled whenever a
+                    // row was hit, even if no command runs.
+                    if (command != null && command.CanExecute(dataGridRow.Item))
                     {
-                        command.Execute(dataGridRow);
+                        command.Execute(dataGridRow.Item);
                     }
                     e.Handled = true;
                 }
