@@ -229,7 +229,7 @@ namespace MainContent.ViewModel
 
                             // The playlists come from the shared global list, and the menu binds
                             // to SongMenuList.
-                            SongMenuList = ViewModelBase.GlobalSongMenuList;
+                            SongMenuList = ViewModelBase.GlobalData.SongMenuList;
                         }
                         catch (Exception)
                         {
