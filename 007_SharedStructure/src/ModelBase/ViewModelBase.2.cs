@@ -1185,7 +1185,7 @@ namespace SharedStructure.ModelBase
                 {
                         new SQLiteParameter("@UserName", System.Data.DbType.String),
                         new SQLiteParameter("@UserIcon", System.Data.DbType.String),
-                        new SQLiteParameter("@sonySelectId", System.Data.DbType.String),
+                        new SQLiteParameter("@SonySelectId", System.Data.DbType.String),
                         new SQLiteParameter("@Id", System.Data.DbType.Int32)
                     };
                 parameters[0].Value = SharedStructure.CommonData.Sessions.userInfo.userName ?? "";
