@@ -122,7 +122,7 @@ namespace SharedStructure.ModelBase
         /// Adds every checked row of the ListBox to the queue. Row fields are read from named
         /// controls in the item template ("ChkItem", "Isfollow", "Artist", "Name", "Id"), so
         /// renaming those controls in XAML silently skips or breaks rows. Rows without a realized
-        /// container (virtualized off screen) give no presenters here.
+        /// container (virtualized off screen) give no presenters here and are skipped.
         /// </summary>
         public ICommand AddToPlayListCommand => _addToPlayListCommand ?? (_addToPlayListCommand = new DelegateCommand<ListBox>(list =>
              {
@@ -130,6 +130,7 @@ namespace SharedStructure.ModelBase
                  foreach (var item in list.Items)
                  {
                      List<ContentPresenter> presenters = UiTreeHelper.FindVisualChild<ContentPresenter>(list.ItemContainerGenerator.ContainerFromItem(item) as ListBoxItem);
+                     if (presenters == null || presenters.Count == 0) continue;
 
                      DataTemplate tpt = presenters[0].ContentTemplate;
                      if (tpt.FindName("ChkItem", presenters[0]) is CheckBox chkItem && chkItem.IsChecked == true)
