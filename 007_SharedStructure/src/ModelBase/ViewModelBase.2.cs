@@ -680,6 +680,7 @@ namespace SharedStructure.ModelBase
                 {
                     var playList1 = new PlayListModel()
                     {
+                        isfollow = "true",
                         artist = selectedItemCollected.artist,
                         icon = selectedItemCollected.icon,
                         musicId = selectedItemCollected.musicId,
