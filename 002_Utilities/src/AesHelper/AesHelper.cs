@@ -113,7 +113,7 @@ namespace Utilities.AesHelper
             {
                 Uri uri = new Uri(content);
                 string path = uri.PathAndQuery;
-                string oldHost = uri.Scheme + "://" + uri.Host;
+                string oldHost = uri.Scheme + "://" + uri.Authority;
                 string time = System.DateTime.Now.ToString("yyyyMMddHHmm");
                 string md5 = EncryptMD5((key + time + path));
                 string url = oldHost + "/" + time + "/" + md5 + path;
