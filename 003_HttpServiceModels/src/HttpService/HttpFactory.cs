@@ -58,7 +58,7 @@ namespace HttpService
         }
 
         /// <summary>
-        /// This uses the same URL and the same signing string as GetSegmengAddress, so a change to
+        /// This uses the same signing string as GetSegmengAddress, so a change to
         /// one of them belongs in the other as well.
         /// </summary>
         public static async Task<SegmentAddress> GetFreeTrialSegmengAddress(SegmentRequest header)
@@ -68,7 +68,7 @@ namespace HttpService
                 var timestamp = header.content.indexId + header.header.timestamp;
                 var str = timestamp + header.header.accessKey + header.header.nonce;
                 var sign = "?sign=" + AesHelper.HmacSHA256(str, Constant.Hmac);
-                var task = client.PostTask(new Uri(Constant.SegmentsAddress + sign), header.ObjectToJson());
+                var task = client.PostTask(new Uri(Constant.FreeTrailGetSegment + sign), header.ObjectToJson());
                 return await task;
             }
         }
@@ -471,7 +471,7 @@ namespace HttpService
                 // or this chain changes the digest. Example: bitrate 24, brandId 5, format "flac",
                 // grade 1, orderby 0, pId 2, pageNo 1, pageSize 20, subId 9 gives "245flac1021209"
                 // + "1000akx9".
-                var timestamp = header.content.bitrate.ToString() + header.content.brandId + header.content.format +
+                var timestamp = header.content.bitrate + header.content.brandId + header.content.format +
                                 header.content.grade + header.content.orderby + header.content.pId + header.content.pageNo +
                                 header.content.pageSize + header.content.subId+
                                 header.header.timestamp + header.header.accessKey +
