@@ -135,10 +135,10 @@ namespace MiniPlayer.ViewModel
                                 }
                             }).ContinueWith(res =>
                             {
-                                if (res.Result != null)
+                                if (res.Result?.result?.code == "1")
                                 {
                                     // Visibility is a bound property, so it is changed on the UI
-                                    // thread after a non-null response.
+                                    // thread after an accepted response.
                                     Application.Current.Dispatcher.Invoke(() =>
                                     {
                                         ShowTipBox("添加收藏成功!");
@@ -166,7 +166,7 @@ namespace MiniPlayer.ViewModel
                                 }
                             }).ContinueWith(res =>
                             {
-                                if (res.Result != null)
+                                if (res.Result?.result?.code == "1")
                                 {
                                     Application.Current.Dispatcher.Invoke(() =>
                                     {
@@ -215,7 +215,8 @@ namespace MiniPlayer.ViewModel
                     // leave it as it was.
                     pop.IsOpen = false;
                     pop.IsOpen = true;
-                    // The current id is appended on every open, so the list may hold duplicates.
+                    // The list holds only the playing track, as the other callers clear it first.
+                    ViewModelBase.MusicIdList.Clear();
                     ViewModelBase.MusicIdList.Add(ViewModelBase.NowPlayId);
                 }));
             }
