@@ -343,7 +343,7 @@ namespace MiniPlayer.Model
                 SingleDetail detail = (isFreeTrail ? HttpFactory.GetFreeTrialSingleDetail(detailRequest) : HttpFactory.GetSingleDetail(detailRequest)).Result;
                 if (detail?.result?.code != "1" || detail.content == null)
                 {
-                    LogHelper.Info("播放失败: " + detail?.result?.msg);
+                    ShowRefusal(detail?.result?.msg, number);
                     return;
                 }
                 if (detail.contentEncryption)
@@ -363,9 +363,9 @@ namespace MiniPlayer.Model
                     content = new SegmentRequestContent { indexId = music.models[0].indexId }
                 };
                 Segment segment = (isFreeTrail ? HttpFactory.GetFreeTrialSegmengs(segmentRequest) : HttpFactory.GetSegmengs(segmentRequest)).Result;
-                if (segment?.result?.code != "1" || segment.content?.names == null || number != _playNumber)
+                if (segment?.result?.code != "1" || segment.content?.names == null)
                 {
-                    LogHelper.Info("播放失败: " + segment?.result?.msg);
+                    ShowRefusal(segment?.result?.msg, number);
                     return;
                 }
                 SegmentsContent segments = segment.content;
@@ -428,6 +428,22 @@ namespace MiniPlayer.Model
                     }
                 }));
             }
+        }
+
+        /// <summary>
+        /// Shows why the server did not give the track (e.g. a membership is needed), unless
+        /// another track has been started since.
+        /// </summary>
+        private void ShowRefusal(string msg, int number)
+        {
+            LogHelper.Info("播放失败: " + msg);
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (number == _playNumber && !string.IsNullOrEmpty(msg))
+                {
+                    ShowTipBox(msg);
+                }
+            }));
         }
 
         /// <summary>
