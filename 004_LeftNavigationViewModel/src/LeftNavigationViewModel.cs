@@ -177,7 +177,7 @@ namespace LeftNavigation.ViewModel
                                 // IndexOf returns -1 when the DataContext is not in SongMenuList,
                                 // and indexing with -1 throws.
                                 int i = GlobalData.SongMenuList.IndexOf(tb.DataContext as UserPlayListItem);
-                                System.Windows.Forms.MessageBox.Show(GlobalData.SongMenuList[i].playlistId.ToString());
+                                PlayUserPlayList(GlobalData.SongMenuList[i].playlistId);
                             }
                         }
                     });
@@ -344,7 +344,7 @@ namespace LeftNavigation.ViewModel
                                 if (listBoxItem.Content is UserPlayListItem)
                                 {
                                     UserPlayListItem userPlayListItem = listBoxItem.Content as UserPlayListItem;
-                                    NavigationJournal Journal = RegionManager.Regions["MainContentRegion"].NavigationService.Journal;
+                                    IRegionNavigationJournal Journal = RegionManager.Regions["MainContentRegion"].NavigationService.Journal;
                                     NavigationParameters parms = new NavigationParameters();
                                     // MySongMenuView reads the chosen playlist from the
                                     // "mySongMenuDetail" navigation parameter.
@@ -454,6 +454,57 @@ namespace LeftNavigation.ViewModel
                     return;
                 }
                 GlobalData.SongMenuList = res.Result.content.list;
+            });
+        }
+
+        /// <summary>
+        /// 播放用户歌单: its tracks replace the queue and the first one is played
+        /// </summary>
+        /// <param name="playlistId"></param>
+        private void PlayUserPlayList(int playlistId)
+        {
+            var result = HttpFactory.GetUserPlayListDetail(new UserPlaylistDetailRequest
+            {
+                header = new Header
+                {
+                    sonySelectId = Sessions.userInfo.sonySelectId
+                },
+                content = new UserPlaylistDetailRequestContent
+                {
+                    playlistId = playlistId
+                }
+            });
+            // A failed request or an empty playlist leaves the queue as it is.
+            result.ContinueWith((res) =>
+            {
+                if (res.Result == null)
+                {
+                    return;
+                }
+                if (res.Result.result.code != "1" || res.Result.content.list.Count == 0)
+                {
+                    return;
+                }
+                lock (LockList)
+                {
+                    PlayListSource.Clear();
+                    RandomList.Clear();
+                    foreach (var item in res.Result.content.list)
+                    {
+                        PlayListModel model = new PlayListModel
+                        {
+                            isfollow = item.isfollow,
+                            artist = item.artist,
+                            icon = item.icon,
+                            musicId = item.musicId,
+                            name = item.name
+                        };
+                        PlayListSource.Add(model);
+                        RandomList.Add(model);
+                    }
+                }
+                EventAggregator.GetEvent<PlayEvent>().Publish(PlayListSource[0].musicId);
+                ShowCurrentPlay();
             });
         }
 
