@@ -687,7 +687,7 @@ namespace LeftNavigation.ViewModel
 
                             result.ContinueWith((res) =>
                             {
-                                if (res != null)
+                                if (res.Result?.result.code == "1")
                                 {
                                     // The whole queue, and the random-play list beside it, is
                                     // replaced by the trial tracks.
@@ -1065,7 +1065,7 @@ namespace LeftNavigation.ViewModel
             // change notifications off the UI thread.
             result.ContinueWith(res =>
             {
-                if (res != null)
+                if (res.Result?.result.code == "1")
                 {
                     // Grade 100 and 200 get fixed local names; any other grade uses the name sent
                     // by the service.
