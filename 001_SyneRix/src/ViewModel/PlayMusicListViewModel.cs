@@ -18,7 +18,7 @@ using HttpService.Models;
 using HttpService.Models.Response;
 using HttpService.Models.Request;
 using MainContent.ViewModel.LocalHires;
-using MainContent.Utils.LocalHiresOperation;
+using static MainContent.Utils.LocalHiresOperation;
 using MainContent.ViewModel.Home;
 using MainContent.ViewModel;
 using MainContent.ViewModel.MySongMenu;

@@ -1,4 +1,4 @@
-using MainContent.Utils.LocalHiresOperation;
+using static MainContent.Utils.LocalHiresOperation;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
