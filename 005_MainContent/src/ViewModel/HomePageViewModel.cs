@@ -395,7 +395,7 @@ namespace MainContent.ViewModel
 			}
 		}
 
-		public Home HomePage
+		public HttpService.Models.Response.Home HomePage
 		{
 			get
 			{
@@ -403,7 +403,7 @@ namespace MainContent.ViewModel
 			}
 			set
 			{
-				base.SetProperty<Home>(ref this._homePage, value, "HomePage");
+				base.SetProperty<HttpService.Models.Response.Home>(ref this._homePage, value, "HomePage");
 			}
 		}
 
@@ -1128,7 +1128,7 @@ namespace MainContent.ViewModel
 
 		private Grid _homeGrid;
 
-		private Home _homePage;
+		private HttpService.Models.Response.Home _homePage;
 
 		private string _latestAlbumsReleasedTime;
         public HomePageViewModel(IEventAggregator eventAggregator, IRegionManager regionManager) : base(
@@ -1152,7 +1152,7 @@ namespace MainContent.ViewModel
 	        // The overlay is shown before the request starts. It is hidden either in the
 	        // continuation's dispatcher block or in the constructor's catch.
 	        EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Visible);
-	        System.Threading.Tasks.Task<Home> res = HttpFactory.GetHome(new CommonRequest()
+	        System.Threading.Tasks.Task<HttpService.Models.Response.Home> res = HttpFactory.GetHome(new CommonRequest()
 	        {
 		        header = new Header
 		        {
