@@ -771,7 +771,7 @@ namespace MainContent.ViewModel
                   {
                       sonySelectId = Sessions.userInfo.sonySelectId
                   },
-                  content = new CommentThumbUpContent
+                  content = new HttpService.Models.Request.CommentThumbUpContent
                   {
                       commentId = item.commentId,
                       isThumbUp = isThumb

@@ -210,7 +210,7 @@ namespace MainContent.ViewModel
                             {
                                 sonySelectId = CommonData.Sessions.userInfo.sonySelectId,
                             },
-                            content = new CommentThumbUpContent()
+                            content = new HttpService.Models.Request.CommentThumbUpContent()
                             {
                                 commentId = item.commentId,
                                 isThumbUp = isThumb
