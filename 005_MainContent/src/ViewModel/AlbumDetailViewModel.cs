@@ -807,8 +807,9 @@ namespace MainContent.ViewModel
                 {
                     TabItem selectItem = tab.SelectedItem as TabItem;
                     // Comments are fetched only when the album reports some, and only the first
-                    // 100 on page 0.
-                    if (selectItem == null || AlbumDetail.hasComment == 0)
+                    // 100 on page 0. The tabs also change while no album is loaded (the page's
+                    // first selection, or a switch while it loads).
+                    if (selectItem == null || AlbumDetail == null || AlbumDetail.hasComment == 0)
                     {
                         return;
                     }
