@@ -55,6 +55,8 @@ namespace MainContent.ViewModel.Home
 
         private ICommand _showMoreSingleSongCommand = null;
 
+        private ICommand _showMoreSongMenuCommand = null;
+
         private ICommand _openTopBannerContentCommand = null;
 
         private ICommand _openMiddleBannerContentCommand = null;
@@ -444,6 +446,31 @@ namespace MainContent.ViewModel.Home
                 }
 
                 return _showMoreSingleSongCommand;
+            }
+        }
+
+        /// <summary>
+        /// 更多歌单
+        /// </summary>
+        public ICommand ShowMoreSongMenuCommand
+        {
+            get
+            {
+                if (_showMoreSongMenuCommand == null)
+                {
+                    _showMoreSongMenuCommand = new DelegateCommand<Button>((btn) =>
+                    {
+                        TabControl tabControl = UiTreeHelper.FindVisualParent<TabControl>(btn);
+                        // The home page is the first tab of the discover page's tab control
+                        // "MCTab"; the song-list square is its second tab.
+                        if (tabControl != null && tabControl.Name == "MCTab")
+                        {
+                            tabControl.SelectedIndex = 1;
+                        }
+                    });
+                }
+
+                return _showMoreSongMenuCommand;
             }
         }
 
