@@ -115,6 +115,7 @@ namespace ApiServer
                     content = new AlbumDetailContent
                     {
                         albumId = al.id,
+                        albumName = al.name, singer = al.artist, icon = al.icon, description = al.description, releaseTime = al.releaseTime,
                         bitrate = bought ? al.rates[0].ToString() : "",
                         isFollow = a != null && a.Albums.Contains(al.id) ? 1 : 0,
                         hasComment = Comments("album" + al.id).Count,

@@ -17,6 +17,14 @@ namespace HttpService.Models.Response
     {
         public string encrypcontent { get; set; }
         public int albumId { get; set; }
+        /// <summary>
+        /// The album page's header: the names as in SingleDetailContent.
+        /// </summary>
+        public string albumName { get; set; }
+        public string singer { get; set; }
+        public string icon { get; set; }
+        public string description { get; set; }
+        public string releaseTime { get; set; }
         public string bitrate { get; set; }
         public int isFollow { get; set; }
         public int hasComment { get; set; }
