@@ -20,6 +20,8 @@ using MainContent.View;
 using MainContent.ViewModel;
 using MainContent.View.Home;
 using MainContent.ViewModel.Home;
+// MainContent.ViewModel and .Home both hold a HomePageViewModel; the home page uses the latter.
+using HomePageViewModel = MainContent.ViewModel.Home.HomePageViewModel;
 using MainContent.View.LocalHires;
 using MainContent.ViewModel.LocalHires;
 using MainContent.View.Search;

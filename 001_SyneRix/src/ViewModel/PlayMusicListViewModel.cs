@@ -21,6 +21,8 @@ using MainContent.ViewModel.LocalHires;
 using static MainContent.Utils.LocalHiresOperation;
 using MainContent.ViewModel.Home;
 using MainContent.ViewModel;
+// MainContent.ViewModel and .Home both hold a HomePageViewModel; the home page uses the latter.
+using HomePageViewModel = MainContent.ViewModel.Home.HomePageViewModel;
 using MainContent.ViewModel.MySongMenu;
 
 
