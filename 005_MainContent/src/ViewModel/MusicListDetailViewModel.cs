@@ -92,6 +92,29 @@ namespace MainContent.ViewModel
             }
         }
 
+        private ICommand _multiSelectionCommand;
+
+        /// <summary>
+        /// Opens the batch page of this song list (SongMenuMultiSelectionView), handing it the
+        /// loaded list.
+        /// </summary>
+        public ICommand MultiSelectionCommand
+        {
+            get
+            {
+                if (_multiSelectionCommand == null)
+                {
+                    _multiSelectionCommand = new DelegateCommand(() =>
+                    {
+                        var parameters = new NavigationParameters { { "songMenuMultiSelection", MusicListDetail } };
+                        RegionManager.RequestNavigate("MainContentRegion", "SongMenuMultiSelectionView", parameters);
+                    }
+                   );
+                }
+                return _multiSelectionCommand;
+            }
+        }
+
         private ICommand _multiAddToSongMenuCommand;
 
         public ICommand MultiAddToSongMenuCommand
