@@ -1,4 +1,4 @@
-using HttpService.Models.Response;
+using SharedStructure.Models;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
@@ -15,7 +15,7 @@ namespace MainContent.ViewModel.LatestPlay
     public class LatestPlayBatchManagementViewModel : ViewModelBase
     {
         #region fields
-        private ObservableCollection<CollectedSingleSongItem> _latestPlayList = new ObservableCollection<CollectedSingleSongItem>();
+        private ObservableCollection<LatestPlaySingleSong> _latestPlayList = new ObservableCollection<LatestPlaySingleSong>();
 
         #endregion fields
 
@@ -23,7 +23,7 @@ namespace MainContent.ViewModel.LatestPlay
         public LatestPlayBatchManagementViewModel(IEventAggregator eventAggregator, IRegionManager regionManager) : base(eventAggregator, regionManager)
         { }
         #endregion constructor
-        public ObservableCollection<CollectedSingleSongItem> LatestPlayList
+        public ObservableCollection<LatestPlaySingleSong> LatestPlayList
         {
             get { return _latestPlayList; }
             set { SetProperty(ref _latestPlayList, value); }
@@ -63,7 +63,7 @@ namespace MainContent.ViewModel.LatestPlay
         {
             // The caller passes its own collection under the key "latestPlayList"; a missing key
             // or another type leaves the current list unchanged.
-            var latestPlayList = navigationContext.Parameters["latestPlayList"] as ObservableCollection<CollectedSingleSongItem>;
+            var latestPlayList = navigationContext.Parameters["latestPlayList"] as ObservableCollection<LatestPlaySingleSong>;
             if (latestPlayList != null)
             {
                 LatestPlayList = latestPlayList;
