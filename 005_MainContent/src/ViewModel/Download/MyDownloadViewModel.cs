@@ -162,9 +162,9 @@ namespace MainContent.ViewModel.Download
                         System.Threading.Thread.Sleep(20);
                         SqLiteHelper.ExecuteNonQuery("DELETE FROM DownloadInfo WHERE musicId=@musicId AND downloadPath = @downloadPath",
                             new SQLiteParameter("@musicId", track.id), new SQLiteParameter("@downloadPath", GlobalData.DownloadPath));
-                        // The play list entry is matched on the raw track name, not the sanitized
-                        // file name.
-                        var stateSongCover = PlayListSource.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x.path) == track.name);
+                        // The play list entry is matched on the file name, sanitized name plus id,
+                        // as the file was saved.
+                        var stateSongCover = PlayListSource.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x.path) == LocalFileName(track.name) + track.id);
                         if (stateSongCover != null)
                         {
                             PlayListSource.Remove(stateSongCover);
