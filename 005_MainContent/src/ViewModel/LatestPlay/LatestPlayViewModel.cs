@@ -96,12 +96,12 @@ namespace MainContent.ViewModel.LatestPlay
                             rights = item.rights
                         };
 
-                        // A song already in the play list is neither added again nor published, so
-                        // clicking a queued song does not start it.
+                        // A song already in the play list is not added again, only played.
                         foreach (var mItem in PlayListSource)
                         {
                             if (mItem.musicId == playListModel.musicId)
                             {
+                                EventAggregator.GetEvent<PlayEvent>().Publish(item.musicId);
                                 return;
                             }
                         }
@@ -234,14 +234,16 @@ namespace MainContent.ViewModel.LatestPlay
 
                         foreach (var recommended in LatestPlayList)
                         {
-                            // Only artist, icon, name and id are copied, so songs queued here
-                            // carry no album, free-trial or rights data.
+                            // The free-trial flag and rights go with the song, as in
+                            // LatestPlayCommand, so the queue's trial check applies to it.
                             PlayListModel playListModel = new PlayListModel()
                             {
                                 artist = recommended.artist,
                                 icon = recommended.icon,
                                 name = recommended.name,
                                 musicId = recommended.musicId,
+                                isFreeTrail = recommended.isFree,
+                                rights = recommended.rights
                             };
                             lock (LockList)
                             {
