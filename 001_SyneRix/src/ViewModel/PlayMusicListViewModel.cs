@@ -18,9 +18,11 @@ using HttpService.Models;
 using HttpService.Models.Response;
 using HttpService.Models.Request;
 using MainContent.ViewModel.LocalHires;
-using MainContent.Utils.LocalHiresOperation;
+using static MainContent.Utils.LocalHiresOperation;
 using MainContent.ViewModel.Home;
 using MainContent.ViewModel;
+// MainContent.ViewModel and .Home both hold a HomePageViewModel; the home page uses the latter.
+using HomePageViewModel = MainContent.ViewModel.Home.HomePageViewModel;
 using MainContent.ViewModel.MySongMenu;
 
 
