@@ -190,10 +190,10 @@ namespace SyneRix.ViewModel
                                         }
                                     }).ContinueWith(res =>
                                     {
-                                        // The local flag flips only when the request returns a
-                                        // result, so a failed call leaves the heart state as it
+                                        // The local flag flips only when the server accepts the
+                                        // request, so a failed call leaves the heart state as it
                                         // was.
-                                        if (res.Result != null)
+                                        if (res.Result?.result?.code == "1")
                                         {
                                             song.isfollow = "true";
                                             ShowTipBox("添加收藏成功!");
@@ -219,7 +219,7 @@ namespace SyneRix.ViewModel
                                         }
                                     }).ContinueWith(res =>
                                     {
-                                        if (res.Result != null)
+                                        if (res.Result?.result?.code == "1")
                                         {
                                             song.isfollow = "false";
                                             ShowTipBox("取消收藏成功!");
