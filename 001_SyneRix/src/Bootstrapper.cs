@@ -97,7 +97,7 @@ namespace SyneRix
             ViewModelLocationProvider.Register<MainContentTabControlView, MainContentTabControlViewModel>();
             ViewModelLocationProvider.Register<RankingView, RankingViewModel>();
             ViewModelLocationProvider.Register<CategoryView, CategoryViewModel>();
-            ViewModelLocationProvider.Register<HomePageView, MainContent.ViewModel.Home.HomePageViewModel>();
+            ViewModelLocationProvider.Register<HomePageView, HomePageViewModel>();
             ViewModelLocationProvider.Register<RecommendedSingleMoreView, RecommendedSingleMoreViewModel>();
             ViewModelLocationProvider.Register<AlbumDetailView, AlbumDetailViewModel>();
             ViewModelLocationProvider.Register<LocalHiresMainView, LocalHiresMainViewModel>();
