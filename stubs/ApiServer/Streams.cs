@@ -17,7 +17,6 @@ namespace ApiServer
     public partial class Server
     {
         private const int FrameSize = 1024, SegmentSize = 64;
-        private readonly Dictionary<int, byte[]> _segmentKeys = new Dictionary<int, byte[]>();
 
         private void RegisterStreams()
         {
@@ -124,18 +123,16 @@ namespace ApiServer
             };
         }
 
-        private byte[] SegmentKey(int indexId)
+        /// <summary>
+        /// The stream's key, worked out from its id, so segments cached in an earlier run of this
+        /// server still decrypt.
+        /// </summary>
+        private static byte[] SegmentKey(int indexId)
         {
-            if (!_segmentKeys.TryGetValue(indexId, out var key))
+            using (var md5 = MD5.Create())
             {
-                key = new byte[16];
-                using (var random = RandomNumberGenerator.Create())
-                {
-                    random.GetBytes(key);
-                }
-                _segmentKeys[indexId] = key;
+                return md5.ComputeHash(Encoding.UTF8.GetBytes("segment/" + indexId));
             }
-            return key;
         }
 
         /// <summary>
