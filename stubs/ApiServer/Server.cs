@@ -1,6 +1,7 @@
 // Replacement of the vendor's API server: the HTTP side. JSON endpoints at /api/<Name> (POST, the
 // request and reply shapes of HttpService's models), web pages at /page/<Name>, stream segments
-// at [/<time>/<MD5>]/segment/<indexId>/<n>.wav and bought tracks at /download/<orderId>/<id>.wav.
+// at [/<time>/<MD5>]/segment/<indexId>/<n>.wav, bought tracks at /download/<orderId>/<id>.wav and
+// the blank placeholder that every cover, banner and avatar is at /icon.png (there is no art).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +24,10 @@ namespace ApiServer
         /// scheme://host:port of the request being served, for the URLs written into replies.
         /// </summary>
         private string _site;
+        /// <summary>
+        /// A 1x1 light grey PNG.
+        /// </summary>
+        private static readonly byte[] BlankIcon = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGN4AAAA4gDhFXZEAAAAAABJRU5ErkJggg==");
 
         public Server(string dataFile)
         {
@@ -99,7 +104,14 @@ namespace ApiServer
                 }
                 var json = new MemoryStream();
                 new DataContractJsonSerializer(reply.GetType()).WriteObject(json, reply);
-                Send(response, 200, "application/json; charset=utf-8", json.ToArray());
+                // Missing art is the blank placeholder: every empty icon field sent points at it.
+                string text = Regex.Replace(Encoding.UTF8.GetString(json.ToArray()), "\"(\\w*[Ii]con\\w*)\":(\"\"|null)",
+                    "\"$1\":\"" + request.Url.GetLeftPart(UriPartial.Authority) + "/icon.png\"");
+                Send(response, 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(text));
+            }
+            else if (path == "/icon.png")
+            {
+                Send(response, 200, "image/png", BlankIcon);
             }
             else if ((m = Regex.Match(path, @"^/page/(\w+)$")).Success && Page(m.Groups[1].Value) is string html)
             {
