@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
@@ -381,11 +382,28 @@ namespace MiniPlayer.Model
                     MusicTime = TimeFormat(segments.time);
                     MusicTimeDouble = segments.time;
                 }));
+                if (number != _playNumber)
+                {
+                    return;
+                }
                 PutMusicRecord(musicId, segments);
                 WriteRecentlyPlay(musicId, music, item);
 
                 string cacheDir = CachePath + musicId + "\\";
                 Directory.CreateDirectory(cacheDir);
+                // The cache keeps within the size chosen in Settings (none chosen: no limit); the
+                // oldest track folders go first, never this track's.
+                var folders = new DirectoryInfo(CachePath).GetDirectories().OrderBy(d => d.LastWriteTime).ToList();
+                long cacheSize = folders.Sum(d => d.GetFiles().Sum(f => f.Length));
+                foreach (var folder in folders.Where(d => d.Name != musicId.ToString()))
+                {
+                    if (Sessions.CacheSize == 0 || cacheSize <= Sessions.CacheSize * (1L << 30))
+                    {
+                        break;
+                    }
+                    cacheSize -= folder.GetFiles().Sum(f => f.Length);
+                    folder.Delete(true);
+                }
                 for (int i = 0; i < segments.names.Count; i++)
                 {
                     string file = cacheDir + segments.names[i];
