@@ -627,7 +627,7 @@ namespace MainContent.ViewModel
                   }
               }).ContinueWith(res =>
               {
-                  if (res.Result != null)
+                  if (res.Result?.result?.code == "1")
                   {
                       ShowTipBox("发表成功！");
                   }

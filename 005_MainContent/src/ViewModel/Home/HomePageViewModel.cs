@@ -365,10 +365,10 @@ namespace MainContent.ViewModel.Home
                                     }
                                 }).ContinueWith((res) =>
                                 {
-                                    // A non-null result counts as success. The flag is changed on
+                                    // Only result code "1" counts as success. The flag is changed on
                                     // the continuation thread, and a faulted task makes res.Result
                                     // throw there instead of showing the failure tip.
-                                    if (res.Result != null)
+                                    if (res.Result?.result?.code == "1")
                                     {
                                         recommended.isfollow = "true";
                                         ShowTipBox("添加收藏成功!");
@@ -394,7 +394,7 @@ namespace MainContent.ViewModel.Home
                                     }
                                 }).ContinueWith((res) =>
                                 {
-                                    if (res.Result != null)
+                                    if (res.Result?.result?.code == "1")
                                     {
                                         recommended.isfollow = "false";
                                         ShowTipBox("取消收藏成功!");

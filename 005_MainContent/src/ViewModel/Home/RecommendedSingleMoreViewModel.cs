@@ -105,7 +105,7 @@ namespace MainContent.ViewModel.Home
                                     }
                                 }).ContinueWith((res) =>
                                 {
-                                    if (res.Result != null)
+                                    if (res.Result?.result?.code == "1")
                                     {
                                         // Only the in-memory item changes; unlike the recent list,
                                         // nothing here is written to the local database.
@@ -130,7 +130,7 @@ namespace MainContent.ViewModel.Home
                                     }
                                 }).ContinueWith((res) =>
                                 {
-                                    if (res.Result != null)
+                                    if (res.Result?.result?.code == "1")
                                     {
                                         recommended.isfollow = "false";
                                         ShowTipBox("取消收藏成功!");

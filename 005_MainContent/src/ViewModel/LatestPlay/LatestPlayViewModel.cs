@@ -151,10 +151,10 @@ namespace MainContent.ViewModel.LatestPlay
                                      }
                                  }).ContinueWith((res) =>
                                  {
-                                     // A null response counts as failure; the local flag and the
+                                     // A reply other than code "1" counts as failure; the flag and the
                                      // RecentlyPlay row change only after the server accepted the
                                      // change.
-                                     if (res.Result != null)
+                                     if (res.Result?.result?.code == "1")
                                      {
                                          latestPlayItem.isfollow = "true";
                                          sqlCmd = "UPDATE RecentlyPlay SET isFollow = 1 WHERE musicId=@musicId";
@@ -181,7 +181,7 @@ namespace MainContent.ViewModel.LatestPlay
                                  {
                                      // The stored row is written back as 0 so that the list read
                                      // on the next visit shows the song as not followed.
-                                     if (res.Result != null)
+                                     if (res.Result?.result?.code == "1")
                                      {
                                          latestPlayItem.isfollow = "false";
                                          sqlCmd = "UPDATE RecentlyPlay SET isFollow = 0 WHERE musicId=@musicId";

@@ -307,9 +307,9 @@ namespace MainContent.ViewModel.Search
                                 }
                             }).ContinueWith(res =>
                             {
-                                if (res.Result != null)
+                                if (res.Result?.result?.code == "1")
                                 {
-                                    // The local flag flips only after the server answers, so the
+                                    // The local flag flips only after the server accepts, so the
                                     // icon shows the server's state.
                                     song.isfollow = "true";
                                     ShowTipBox("添加收藏成功!");
@@ -333,7 +333,7 @@ namespace MainContent.ViewModel.Search
                                 }
                             }).ContinueWith(res =>
                             {
-                                if (res.Result != null)
+                                if (res.Result?.result?.code == "1")
                                 {
                                     song.isfollow = "false";
                                     ShowTipBox("取消收藏成功!");
