@@ -82,6 +82,7 @@ namespace MainContent.ViewModel
             ViewModelBase.UserLogOut += () =>
              {
                  MessageList?.Clear();
+                 ShowRedPoint();
              };
 
             // Subscribes to the main window, so Application.Current.MainWindow must already exist
@@ -233,15 +234,18 @@ namespace MainContent.ViewModel
                 }
 
 
-                // The red dot is only ever turned on here. Nothing in this method hides it when no
-                // unread messages remain.
-                if (MessageList.FirstOrDefault(x => x.status == 0) != null)
-                {
-                    GlobalData.RedPointVisible = Visibility.Visible;
-                }
+                ShowRedPoint();
 
 
             });
+        }
+
+        /// <summary>
+        /// The red point (bell and panel) shows whether a message in MessageList is unread.
+        /// </summary>
+        private void ShowRedPoint()
+        {
+            GlobalData.RedPointVisible = MessageList.FirstOrDefault(x => x.status == 0) != null ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>
@@ -261,6 +265,7 @@ namespace MainContent.ViewModel
                     break;
                 }
             }
+            ShowRedPoint();
 
 
             var task = HttpFactory.NotifyMessageRead(new MessageReadRequest()
@@ -448,6 +453,7 @@ namespace MainContent.ViewModel
                          // The item is removed locally first. The server call afterwards can fail
                          // silently, in which case the message may return on the next fetch.
                          MessageList.Remove(item);
+                         ShowRedPoint();
 
                          Task.Run(() =>
                                  {
