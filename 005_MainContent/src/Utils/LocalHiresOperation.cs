@@ -108,7 +108,8 @@ namespace MainContent.Utils
 
         /// <summary>
         /// Scans the folders (and their subfolders) for files with the given extensions, then fills
-        /// the collections on the UI thread. Runs on a worker thread.
+        /// the collections on the UI thread; music found shows Local Hi-Res's red dot. Runs on a
+        /// worker thread.
         /// </summary>
         public void ScanMusicFiles(ObservableCollection<string> folders, List<string> fileTypes,
             ObservableCollection<LocalHiresAlbum> albumList, ObservableCollection<NameInitialArtist> artistList,
@@ -124,6 +125,8 @@ namespace MainContent.Utils
             }
             hasLocalMusicFound = songs.Count > 0;
             Fill(Group(songs), albumList, artistList, albumOrderList, alphabeticalList, antiAlphabeticalList, number);
+            if (hasLocalMusicFound)
+                eventAggregator.GetEvent<RedDotShowEvent>().Publish(true);
         }
 
         /// <summary>
@@ -300,7 +303,7 @@ namespace MainContent.Utils
             }
 
             var artists = new List<NameInitialArtist>();
-            foreach (var g in albums.GroupBy(a => a.artist).OrderBy(g => InitialKey(g.Key)).ThenBy(g => g.Key))
+            foreach (var g in albums.GroupBy(a => a.artist).OrderBy(g => InitialKey(g.Key), StringComparer.Ordinal).ThenBy(g => g.Key))
             {
                 var initial = Initial(g.Key);
                 var group = artists.FirstOrDefault(a => a.Initial == initial);
@@ -314,13 +317,13 @@ namespace MainContent.Utils
                 group.ArtistList.Add(artist);
             }
 
-            var az = songs.OrderBy(s => InitialKey(s.name)).ThenBy(s => s.name).ToList();
+            var az = songs.OrderBy(s => InitialKey(s.name), StringComparer.Ordinal).ThenBy(s => s.name).ToList();
             var za = Enumerable.Reverse(az).ToList();
             return new LocalHiresData
             {
                 Albums = albums,
                 Artists = artists,
-                AlbumOrder = albums.OrderBy(a => InitialKey(a.name)).ThenBy(a => a.name).ToList(),
+                AlbumOrder = albums.OrderBy(a => InitialKey(a.name), StringComparer.Ordinal).ThenBy(a => a.name).ToList(),
                 AtoZ = az,
                 ZtoA = za,
                 Number = new List<int> { albums.Count, artists.Sum(a => a.ArtistList.Count), songs.Count }
@@ -358,7 +361,7 @@ namespace MainContent.Utils
         }
 
         /// <summary>
-        /// Sort key: the initial, with "#" after "Z"
+        /// Sort key: the initial, with "#" after "Z" when compared ordinally
         /// </summary>
         private static string InitialKey(string name)
         {
