@@ -839,8 +839,8 @@ namespace SharedStructure.ModelBase
              }));
 
         /// <summary>
-        /// Unfollows an album (isFollow = 0). It has no sign-in check, and any non-null response
-        /// counts as success, whatever the result code.
+        /// Unfollows an album (isFollow = 0). It has no sign-in check; on success (result code "1")
+        /// the unfollow button is hidden and AlbumUnfollowed is called.
         /// </summary>
         public ICommand CancelCollectionAlbumCommand => _cencelCollectionAlbumCommand ?? (_cencelCollectionAlbumCommand = new DelegateCommand<dynamic>(id =>
              {
@@ -860,9 +860,10 @@ namespace SharedStructure.ModelBase
                      });
                      tk.ContinueWith(res =>
                      {
-                         if (res.Result != null)
+                         if (res.Result?.result.code == "1")
                          {
                              CancelFollowAlbum = Visibility.Collapsed;
+                             AlbumUnfollowed((object)id);
                              ShowTipBox("已取消收藏!");
                          }
                      });
@@ -907,8 +908,8 @@ namespace SharedStructure.ModelBase
             }));
 
         /// <summary>
-        /// Unfollows a playlist. Any non-null response counts as success, and there is no sign-in
-        /// check.
+        /// Unfollows a playlist; on success (result code "1") MusicListUnfollowed is called. There is
+        /// no sign-in check.
         /// </summary>
         public ICommand CancelFollowMusicListCommand => _cancelFollowMusicListCommand ?? (_cancelFollowMusicListCommand = new DelegateCommand<dynamic>(id =>
             {
@@ -926,13 +927,23 @@ namespace SharedStructure.ModelBase
                 });
                 tk.ContinueWith(res =>
                 {
-                    if (res.Result != null)
+                    if (res.Result?.result.code == "1")
                     {
                         CancelFollowMusicList = Visibility.Collapsed;
+                        MusicListUnfollowed((object)id);
                         ShowTipBox("已取消收藏！");
                     }
                 });
             }));
+
+        /// <summary>
+        /// After the server accepted an album's or a song list's unfollow (on a pool thread); a page
+        /// listing the collected ones drops it.
+        /// </summary>
+        protected virtual void AlbumUnfollowed(object albumId) { }
+
+        protected virtual void MusicListUnfollowed(object musiclistId) { }
+
         /// <summary>
         /// Toggles every checkbox in the list. If any is unchecked, all become checked; if all are
         /// already checked, all are cleared. The flag named isAllSelect really means "some box is

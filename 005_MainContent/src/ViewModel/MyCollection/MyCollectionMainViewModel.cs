@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using HttpService;
@@ -17,7 +18,8 @@ namespace MainContent.ViewModel.MyCollection
 {
     /// <summary>
     /// 我的收藏: the collected songs, albums and song lists of the signed-in user. Playing,
-    /// opening and unfollowing an album or a song list go through the base commands.
+    /// opening and unfollowing an album or a song list go through the base commands; an unfollowed
+    /// one leaves its list.
     /// </summary>
     public class MyCollectionMainViewModel : ViewModelBase
     {
@@ -135,6 +137,12 @@ namespace MainContent.ViewModel.MyCollection
                     }
                 });
             }));
+
+        protected override void AlbumUnfollowed(object albumId) =>
+            Application.Current.Dispatcher.Invoke(() => CollectedAlbumList.Remove(CollectedAlbumList.FirstOrDefault(a => albumId.Equals(a.albumId))));
+
+        protected override void MusicListUnfollowed(object musiclistId) =>
+            Application.Current.Dispatcher.Invoke(() => CollectedSongMenuList.Remove(CollectedSongMenuList.FirstOrDefault(l => musiclistId.Equals(l.musiclistId))));
 
         public override void OnNavigatedTo(NavigationContext navigationContext)
         {
