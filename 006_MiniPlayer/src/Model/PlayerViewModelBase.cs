@@ -393,16 +393,20 @@ namespace MiniPlayer.Model
                 Directory.CreateDirectory(cacheDir);
                 // The cache keeps within the size chosen in Settings (none chosen: no limit); the
                 // oldest track folders go first, never this track's.
-                var folders = new DirectoryInfo(CachePath).GetDirectories().OrderBy(d => d.LastWriteTime).ToList();
-                long cacheSize = folders.Sum(d => d.GetFiles().Sum(f => f.Length));
-                foreach (var folder in folders.Where(d => d.Name != musicId.ToString()))
+                if (Sessions.CacheSize > 0)
                 {
-                    if (Sessions.CacheSize == 0 || cacheSize <= Sessions.CacheSize * (1L << 30))
+                    var folders = new DirectoryInfo(CachePath).GetDirectories().OrderBy(d => d.LastWriteTime)
+                        .Select(d => (dir: d, size: d.GetFiles().Sum(f => f.Length))).ToList();
+                    long cacheSize = folders.Sum(f => f.size);
+                    foreach (var folder in folders.Where(f => f.dir.Name != musicId.ToString()))
                     {
-                        break;
+                        if (cacheSize <= Sessions.CacheSize * (1L << 30))
+                        {
+                            break;
+                        }
+                        cacheSize -= folder.size;
+                        folder.dir.Delete(true);
                     }
-                    cacheSize -= folder.GetFiles().Sum(f => f.Length);
-                    folder.Delete(true);
                 }
                 for (int i = 0; i < segments.names.Count; i++)
                 {
