@@ -65,6 +65,12 @@ namespace SyneRix.ViewModel
             }
         }
 
+        /// <summary>
+        /// Counts the clears of PlayListSource. Every new list, and the clear command, starts with a
+        /// clear, so a reply that finds another count than when it was asked for is for an older list.
+        /// </summary>
+        private int _playListClears;
+
         private Visibility _haveList;
         public Visibility HaveList
         {
@@ -103,8 +109,11 @@ namespace SyneRix.ViewModel
                         // Runs when the user confirms the dialog. Both lists are cleared before
                         // ClearPlayListEvent so anything reacting to it sees them empty, then the
                         // dialog is closed.
-                        PlayListSource?.Clear();
-                        RandomList?.Clear();
+                        lock (LockList)
+                        {
+                            PlayListSource?.Clear();
+                            RandomList?.Clear();
+                        }
                         ClearPlayListEvent();
                         this.FinishInteraction();
                     });
@@ -303,6 +312,8 @@ namespace SyneRix.ViewModel
             // HaveList drives the "empty list" hint: it is Visible when there are no songs and
             // Hidden otherwise.
             HaveList = PlayListSource.Count == 0 ? Visibility.Visible : Visibility.Hidden;
+            // Each clear starts a new list; the ranking reply in AddPlayList checks this count.
+            if (e.Action == NotifyCollectionChangedAction.Reset) _playListClears++;
         }
 
         /// <summary>
@@ -505,6 +516,7 @@ namespace SyneRix.ViewModel
             else if (viewModel is RankingViewModel)
             {
                 var vm = viewModel as RankingViewModel;
+                int clears = _playListClears;
                 // The ranking page does not hold its song list, so up to 100 songs of page 0 are
                 // fetched for its category and ranking type.
                 HttpFactory.GetHotMusic(new HotMusicRequest()
@@ -537,9 +549,11 @@ namespace SyneRix.ViewModel
                                 name = item.name
                             };
                             // This continuation may run off the UI thread, which is why the adds
-                            // are taken under LockList like the others.
+                            // are taken under LockList like the others. A list cleared since the
+                            // request, for a newer list or by the user, gets none of this reply.
                             lock (LockList)
                             {
+                                if (clears != _playListClears) return;
                                 PlayListSource.Add(music);
                                 RandomList.Add(music);
                             }
