@@ -687,12 +687,15 @@ namespace LeftNavigation.ViewModel
 
                             result.ContinueWith((res) =>
                             {
-                                if (res.Result?.result.code == "1")
+                                if (res.Result?.result?.code == "1" && res.Result.content?.items != null)
                                 {
                                     // The whole queue, and the random-play list beside it, is
                                     // replaced by the trial tracks.
-                                    PlayListSource.Clear();
-                                    RandomList.Clear();
+                                    lock (LockList)
+                                    {
+                                        PlayListSource.Clear();
+                                        RandomList.Clear();
+                                    }
                                     foreach (var item in res.Result.content.items)
                                     {
                                         PlayListModel model = new PlayListModel
@@ -1031,18 +1034,21 @@ namespace LeftNavigation.ViewModel
                 // Signing in hides the free-trial control.
                 GlobalData.FreeTrailControlVisible = Visibility.Hidden;
                 // Grade, playlists and the trial-track rights update run off the UI thread. The
-                // loop below reads PlayListSource without taking LockList.
+                // loop below reads PlayListSource under LockList, as other threads may be adding.
                 System.Threading.Tasks.Task.Run(() =>
                 {
                     GetBasicInfo();
                     GetUserPlayLists();
-                    foreach (var item in PlayListSource)
+                    lock (LockList)
                     {
-                        if (item.isFreeTrail)
+                        foreach (var item in PlayListSource)
                         {
-                            // Once signed in, trial tracks in the queue get their rights reset to
-                            // "0".
-                            item.rights = "0";
+                            if (item.isFreeTrail)
+                            {
+                                // Once signed in, trial tracks in the queue get their rights reset to
+                                // "0".
+                                item.rights = "0";
+                            }
                         }
                     }
                 });
@@ -1065,7 +1071,7 @@ namespace LeftNavigation.ViewModel
             // change notifications off the UI thread.
             result.ContinueWith(res =>
             {
-                if (res.Result?.result.code == "1")
+                if (res.Result?.result?.code == "1")
                 {
                     // Grade 100 and 200 get fixed local names; any other grade uses the name sent
                     // by the service.
@@ -1085,9 +1091,9 @@ namespace LeftNavigation.ViewModel
                     {
                         UserInfo.gradeName = "";
                     }
-                    // The PLUS badge follows grade 200 even when the membership is overdue,
-                    // because this check does not look at isOverdue.
-                    IsPlus = res.Result.content.grade == 200 ? Visibility.Visible : Visibility.Collapsed;
+                    // The PLUS badge follows grade 200 while a grade name is left, so an overdue
+                    // membership, whose name was cleared just above, shows no badge.
+                    IsPlus = res.Result.content.grade == 200 && !string.IsNullOrEmpty(UserInfo.gradeName) ? Visibility.Visible : Visibility.Collapsed;
                     // The session copy is taken before the not-a-member text is filled in below,
                     // so Sessions keeps an empty grade name for a non-member while the panel shows
                     // the placeholder text.
