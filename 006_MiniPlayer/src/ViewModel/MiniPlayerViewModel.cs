@@ -346,8 +346,8 @@ namespace MiniPlayer.ViewModel
         {
             try
             {
-                // A missing "path" key throws KeyNotFoundException, which the catch below only
-                // logs, so the request is dropped silently.
+                // A missing "path" key throws KeyNotFoundException, which the catch below logs
+                // before telling the user the song cannot be played.
                 string path = mediaData["path"].ToString();
 
                 if (!System.IO.File.Exists(path))
@@ -423,6 +423,7 @@ namespace MiniPlayer.ViewModel
             catch (Exception ex)
             {
                 LogHelper.Info(ex.StackTrace);
+                ShowTipBox("当前歌曲无法播放!");
             }
         }
 
