@@ -65,7 +65,7 @@ namespace SharedStructure.AttachedProperties
 
                 // 获取鼠标点击的元素(如果获取SelectedItem 或者 SelectedIndex 需要点击row外得空白处，会出现选中的是上一条数据，所以不采用)
                 HitTestResult hitTestResult = VisualTreeHelper.HitTest(dataGrid, point);
-                var visualHit = hitTestResult.VisualHit;
+                var visualHit = hitTestResult?.VisualHit;
                 // DataGridRowHeader这一行左边的行表头
                 var dataGridRow = visualHit.FindVisualParent<DataGridRow>();
                 // Double-clicks on headers or on empty space below the rows find no row and pass

@@ -63,8 +63,8 @@ namespace SharedStructure.AttachedProperties
                 HitTestResult hitTestResult = VisualTreeHelper.HitTest(dataGrid, point);
                 // Only presses whose topmost hit is one of these five visual types count. A press
                 // on a Border, a panel background or any other visual is left untouched.
-                if (hitTestResult.VisualHit is Image || hitTestResult.VisualHit is Button ||
-                    hitTestResult.VisualHit is Rectangle || hitTestResult.VisualHit is TextBlock || hitTestResult.VisualHit is Ellipse)
+                if (hitTestResult?.VisualHit is Image || hitTestResult?.VisualHit is Button ||
+                    hitTestResult?.VisualHit is Rectangle || hitTestResult?.VisualHit is TextBlock || hitTestResult?.VisualHit is Ellipse)
                 {//注意控件类型
                     var listBoxItem = hitTestResult.VisualHit.FindVisualParent<ListBoxItem>();
                     if (listBoxItem != null)

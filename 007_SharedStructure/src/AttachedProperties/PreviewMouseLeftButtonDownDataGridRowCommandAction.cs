@@ -57,7 +57,7 @@ namespace SharedStructure.AttachedProperties
                 Point point = e.GetPosition(dataGrid);
                 // 获取鼠标点击的元素(如果获取SelectedItem 或者 SelectedIndex 需要点击row外得空白处，会出现选中的是上一条数据，所以不采用)
                 HitTestResult hitTestResult = VisualTreeHelper.HitTest(dataGrid, point);
-                var visualHit = hitTestResult.VisualHit;
+                var visualHit = hitTestResult?.VisualHit;
                 // DataGridRowHeader这一行左边的行表头
                 var dataGridRow = visualHit.FindVisualParent<DataGridRow>();
                 if (dataGridRow != null)
