@@ -298,10 +298,10 @@ namespace SharedStructure.ModelBase
             }));
 
         /// <summary>
-        /// Guards PlayListSource and RandomList together. It is an instance field while both lists
-        /// are static, so two view models each hold a different lock over the same lists.
+        /// Guards PlayListSource and RandomList together. It is static like both lists, so every
+        /// view model takes the same lock over them.
         /// </summary>
-        protected object LockList = new object();
+        protected static object LockList = new object();
         /// <summary>
         /// Second copy of the queue kept beside PlayListSource. Every add, insert and clear in this
         /// class touches both lists, so they keep the same items; any new edit should update both
