@@ -452,22 +452,23 @@ namespace SharedStructure.ModelBase
                 if (playList != null)
                 {
                     
-                    // Any existing copy is removed first, so the track ends up in the queue once,
-                    // at its new place. The removal is done only in PlayListSource, outside the
-                    // lock. RandomList keeps its old copy, so after this the two lists can differ.
-                    for (var i = 0; i < PlayListSource.Count; i++)
-                    {
-                        if (PlayListSource[i].musicId == playList.musicId)
-                        {
-                            PlayListSource.RemoveAt(i);
-                            break;
-                        }
-                    }
-
                     lock (LockList)
                     {
-                        // With an empty queue or nothing playing, the item goes to the front.
-                        if (PlayListSource.Count == 0 || NowPlayId == 0)
+                        // Any existing copy is removed first, from both lists, so the track ends up
+                        // in the queue once, at its new place, and the two lists keep one order.
+                        for (var i = 0; i < PlayListSource.Count; i++)
+                        {
+                            if (PlayListSource[i].musicId == playList.musicId)
+                            {
+                                RandomList.Remove(PlayListSource[i]);
+                                PlayListSource.RemoveAt(i);
+                                break;
+                            }
+                        }
+
+                        // With an empty queue, nothing playing or the playing track not in the
+                        // queue, the item goes to the front, which the player takes next.
+                        if (PlayListSource.Count == 0 || NowPlayId == 0 || GetNowPlayList(NowPlayId) == null)
                         {
                             PlayListSource.Insert(0, playList);
                             RandomList.Insert(0, playList);
@@ -475,8 +476,7 @@ namespace SharedStructure.ModelBase
                         else
                         {
                             // Example: queue [7, 3, 9] with NowPlayId 3 and item 5 gives [7, 3, 5,
-                            // 9]. If NowPlayId is not in the queue, nothing is inserted, yet
-                            // "added" is still shown.
+                            // 9].
                             for (var i = 0; i < PlayListSource.Count; i++)
                             {
                                 if (PlayListSource[i].musicId == NowPlayId)
