@@ -556,19 +556,21 @@ namespace SharedStructure.ModelBase
                                          musicId = temp.musicId,
                                          name = temp.musicName
                                      };
+                                     bool first;
                                      lock (LockList)
                                      {
                                          PlayListSource.Add(playList);
                                          RandomList.Add(playList);
+                                         first = PlayListSource.Count == 1;
                                      }
 
                                      // Playback starts as soon as the first track lands, while the
-                                     // rest are still being added. The count check is outside the
-                                     // lock, so the play event could be missed or sent twice if
-                                     // another thread touches the queue meanwhile.
-                                     if(PlayListSource.Count == 1)
+                                     // rest are still being added. The count is read under the
+                                     // lock together with the add, so no other change slips in
+                                     // between.
+                                     if(first)
                                      {
-                                         EventAggregator.GetEvent<PlayEvent>().Publish(PlayListSource[0].musicId);
+                                         EventAggregator.GetEvent<PlayEvent>().Publish(playList.musicId);
                                      }
                                  }
                              }
@@ -628,15 +630,17 @@ namespace SharedStructure.ModelBase
                                     musicId = temp.musicId,
                                     name = temp.name
                                 };
+                                bool first;
                                 lock (LockList)
                                 {
                                     PlayListSource.Add(playList);
                                     RandomList.Add(playList);
+                                    first = PlayListSource.Count == 1;
                                 }
                                 
-                                if (PlayListSource.Count == 1)
+                                if (first)
                                 {
-                                    EventAggregator.GetEvent<PlayEvent>().Publish(PlayListSource[0].musicId);
+                                    EventAggregator.GetEvent<PlayEvent>().Publish(playList.musicId);
                                 }
                             }
                             ShowCurrentPlay();
