@@ -507,15 +507,10 @@ namespace SharedStructure.ModelBase
                      Login();
                      return;
                  }
-                 // The queue is cleared before the fetch. A failed request or empty decrypt leaves
-                 // the queue empty, and the track that was playing is no longer listed.
+                 // The queue is cleared only once the album has come back. A failed request or
+                 // empty decrypt leaves the queue as it was.
                  Task.Run(() =>
                  {
-                     lock (LockList)
-                     {
-                         PlayListSource.Clear();
-                         RandomList.Clear();
-                     }
                      var tk = HttpFactory.GetAlbumDetail(new AlbumDetailRequest()
                      {
                          header = new Header()
@@ -533,7 +528,7 @@ namespace SharedStructure.ModelBase
                          {
                              // Encrypted content is AES-decrypted with the key and IV built from
                              // the Constant parts plus this class's parts. An empty result aborts
-                             // quietly, with the queue already cleared.
+                             // quietly, before the queue is cleared.
                              if (res.Result.contentEncryption)
                              {
                                  string str = "";
@@ -543,6 +538,11 @@ namespace SharedStructure.ModelBase
                                  res.Result.content = JsonTools.JsonToObject<AlbumDetailContent>(str);
                              }
                              var content = res.Result.content;
+                             lock (LockList)
+                             {
+                                 PlayListSource.Clear();
+                                 RandomList.Clear();
+                             }
 
                              // The tracks of all CDs are flattened in order into one queue.
                              for (var i = 0; i < content.cdList.Count; ++i)
@@ -584,7 +584,7 @@ namespace SharedStructure.ModelBase
              }));
 
         /// <summary>
-        /// Same flow as PlayCurrentAlbumCommand, but for a playlist: sign-in check, clear, fetch,
+        /// Same flow as PlayCurrentAlbumCommand, but for a playlist: sign-in check, fetch, clear,
         /// fill, then play the first track. The response is not decrypted here, and categoryId and
         /// grade are sent as 0.
         /// </summary>
@@ -597,11 +597,6 @@ namespace SharedStructure.ModelBase
                 }
                 Task.Run(() =>
                 {
-                    lock (LockList)
-                    {
-                        PlayListSource.Clear();
-                        RandomList.Clear();
-                    }
                     var tk = HttpFactory.GetMusicListDetail(new GetMusicListDetailRequest()
                     {
                         header = new Header()
@@ -620,6 +615,11 @@ namespace SharedStructure.ModelBase
                         if (res.Result?.result.code == "1")
                         {
                             var content = res.Result.content;
+                            lock (LockList)
+                            {
+                                PlayListSource.Clear();
+                                RandomList.Clear();
+                            }
                             foreach (GetMusicListDetailMusicListItem temp in content.ret.musicList)
                             {
                                 var playList = new PlayListModel()
