@@ -68,9 +68,9 @@ namespace SharedStructure.Converters
                 return this.DefaultString;
             }
 
-            // The template comes from the binding's ConverterParameter. A missing or non-string
-            // parameter shows the value's text unchanged.
-            string format = parameter as string;
+            // The template comes from the binding's ConverterParameter, else from StringFormat. With
+            // neither set, the value's text is shown unchanged.
+            string format = parameter as string ?? (string.IsNullOrEmpty(StringFormat) ? null : StringFormat);
             if (format == null)
             {
                 return result;
