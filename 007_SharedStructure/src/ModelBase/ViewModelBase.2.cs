@@ -354,8 +354,7 @@ namespace SharedStructure.ModelBase
 
         /// <summary>
         /// "Play next": moves or inserts the item right after the track now playing. It maps the
-        /// same row types as AddToPlaylistSingleCommand, but LatestPlaySingleSong loses isFreeTrail
-        /// and rights here.
+        /// same row types as AddToPlaylistSingleCommand.
         /// </summary>
         public ICommand NextPlayCommand => _nextPlayCommand ?? (_nextPlayCommand = new DelegateCommand<dynamic>(item =>
             {
@@ -388,6 +387,8 @@ namespace SharedStructure.ModelBase
                         artist = latestPlaySingleSong.artist,
                         name = latestPlaySingleSong.name,
                         musicId = latestPlaySingleSong.musicId,
+                        isFreeTrail = (bool)latestPlaySingleSong.isFree,
+                        rights = latestPlaySingleSong.rights
                     };
                 }
                 if (item is MusiclistItem musiclistItem)
