@@ -298,10 +298,10 @@ namespace SharedStructure.ModelBase
             }));
 
         /// <summary>
-        /// Guards PlayListSource and RandomList together. It is an instance field while both lists
-        /// are static, so two view models each hold a different lock over the same lists.
+        /// Guards PlayListSource and RandomList together. It is static like both lists, so every
+        /// view model takes the same lock over them.
         /// </summary>
-        protected object LockList = new object();
+        protected static object LockList = new object();
         /// <summary>
         /// Second copy of the queue kept beside PlayListSource. Every add, insert and clear in this
         /// class touches both lists, so they keep the same items; any new edit should update both
@@ -354,8 +354,7 @@ namespace SharedStructure.ModelBase
 
         /// <summary>
         /// "Play next": moves or inserts the item right after the track now playing. It maps the
-        /// same row types as AddToPlaylistSingleCommand, but LatestPlaySingleSong loses isFreeTrail
-        /// and rights here.
+        /// same row types as AddToPlaylistSingleCommand.
         /// </summary>
         public ICommand NextPlayCommand => _nextPlayCommand ?? (_nextPlayCommand = new DelegateCommand<dynamic>(item =>
             {
@@ -388,6 +387,8 @@ namespace SharedStructure.ModelBase
                         artist = latestPlaySingleSong.artist,
                         name = latestPlaySingleSong.name,
                         musicId = latestPlaySingleSong.musicId,
+                        isFreeTrail = (bool)latestPlaySingleSong.isFree,
+                        rights = latestPlaySingleSong.rights
                     };
                 }
                 if (item is MusiclistItem musiclistItem)
@@ -452,22 +453,23 @@ namespace SharedStructure.ModelBase
                 if (playList != null)
                 {
                     
-                    // Any existing copy is removed first, so the track ends up in the queue once,
-                    // at its new place. The removal is done only in PlayListSource, outside the
-                    // lock. RandomList keeps its old copy, so after this the two lists can differ.
-                    for (var i = 0; i < PlayListSource.Count; i++)
-                    {
-                        if (PlayListSource[i].musicId == playList.musicId)
-                        {
-                            PlayListSource.RemoveAt(i);
-                            break;
-                        }
-                    }
-
                     lock (LockList)
                     {
-                        // With an empty queue or nothing playing, the item goes to the front.
-                        if (PlayListSource.Count == 0 || NowPlayId == 0)
+                        // Any existing copy is removed first, from both lists, so the track ends up
+                        // in the queue once, at its new place, and the two lists keep one order.
+                        for (var i = 0; i < PlayListSource.Count; i++)
+                        {
+                            if (PlayListSource[i].musicId == playList.musicId)
+                            {
+                                RandomList.Remove(PlayListSource[i]);
+                                PlayListSource.RemoveAt(i);
+                                break;
+                            }
+                        }
+
+                        // With an empty queue, nothing playing or the playing track not in the
+                        // queue, the item goes to the front, which the player takes next.
+                        if (PlayListSource.Count == 0 || NowPlayId == 0 || GetNowPlayList(NowPlayId) == null)
                         {
                             PlayListSource.Insert(0, playList);
                             RandomList.Insert(0, playList);
@@ -475,8 +477,7 @@ namespace SharedStructure.ModelBase
                         else
                         {
                             // Example: queue [7, 3, 9] with NowPlayId 3 and item 5 gives [7, 3, 5,
-                            // 9]. If NowPlayId is not in the queue, nothing is inserted, yet
-                            // "added" is still shown.
+                            // 9].
                             for (var i = 0; i < PlayListSource.Count; i++)
                             {
                                 if (PlayListSource[i].musicId == NowPlayId)
@@ -507,15 +508,10 @@ namespace SharedStructure.ModelBase
                      Login();
                      return;
                  }
-                 // The queue is cleared before the fetch. A failed request or empty decrypt leaves
-                 // the queue empty, and the track that was playing is no longer listed.
+                 // The queue is cleared only once the album has come back. A failed request or
+                 // empty decrypt leaves the queue as it was.
                  Task.Run(() =>
                  {
-                     lock (LockList)
-                     {
-                         PlayListSource.Clear();
-                         RandomList.Clear();
-                     }
                      var tk = HttpFactory.GetAlbumDetail(new AlbumDetailRequest()
                      {
                          header = new Header()
@@ -533,7 +529,7 @@ namespace SharedStructure.ModelBase
                          {
                              // Encrypted content is AES-decrypted with the key and IV built from
                              // the Constant parts plus this class's parts. An empty result aborts
-                             // quietly, with the queue already cleared.
+                             // quietly, before the queue is cleared.
                              if (res.Result.contentEncryption)
                              {
                                  string str = "";
@@ -543,6 +539,11 @@ namespace SharedStructure.ModelBase
                                  res.Result.content = JsonTools.JsonToObject<AlbumDetailContent>(str);
                              }
                              var content = res.Result.content;
+                             lock (LockList)
+                             {
+                                 PlayListSource.Clear();
+                                 RandomList.Clear();
+                             }
 
                              // The tracks of all CDs are flattened in order into one queue.
                              for (var i = 0; i < content.cdList.Count; ++i)
@@ -556,19 +557,21 @@ namespace SharedStructure.ModelBase
                                          musicId = temp.musicId,
                                          name = temp.musicName
                                      };
+                                     bool first;
                                      lock (LockList)
                                      {
                                          PlayListSource.Add(playList);
                                          RandomList.Add(playList);
+                                         first = PlayListSource.Count == 1;
                                      }
 
                                      // Playback starts as soon as the first track lands, while the
-                                     // rest are still being added. The count check is outside the
-                                     // lock, so the play event could be missed or sent twice if
-                                     // another thread touches the queue meanwhile.
-                                     if(PlayListSource.Count == 1)
+                                     // rest are still being added. The count is read under the
+                                     // lock together with the add, so no other change slips in
+                                     // between.
+                                     if(first)
                                      {
-                                         EventAggregator.GetEvent<PlayEvent>().Publish(PlayListSource[0].musicId);
+                                         EventAggregator.GetEvent<PlayEvent>().Publish(playList.musicId);
                                      }
                                  }
                              }
@@ -582,7 +585,7 @@ namespace SharedStructure.ModelBase
              }));
 
         /// <summary>
-        /// Same flow as PlayCurrentAlbumCommand, but for a playlist: sign-in check, clear, fetch,
+        /// Same flow as PlayCurrentAlbumCommand, but for a playlist: sign-in check, fetch, clear,
         /// fill, then play the first track. The response is not decrypted here, and categoryId and
         /// grade are sent as 0.
         /// </summary>
@@ -595,11 +598,6 @@ namespace SharedStructure.ModelBase
                 }
                 Task.Run(() =>
                 {
-                    lock (LockList)
-                    {
-                        PlayListSource.Clear();
-                        RandomList.Clear();
-                    }
                     var tk = HttpFactory.GetMusicListDetail(new GetMusicListDetailRequest()
                     {
                         header = new Header()
@@ -618,6 +616,11 @@ namespace SharedStructure.ModelBase
                         if (res.Result?.result.code == "1")
                         {
                             var content = res.Result.content;
+                            lock (LockList)
+                            {
+                                PlayListSource.Clear();
+                                RandomList.Clear();
+                            }
                             foreach (GetMusicListDetailMusicListItem temp in content.ret.musicList)
                             {
                                 var playList = new PlayListModel()
@@ -628,15 +631,17 @@ namespace SharedStructure.ModelBase
                                     musicId = temp.musicId,
                                     name = temp.name
                                 };
+                                bool first;
                                 lock (LockList)
                                 {
                                     PlayListSource.Add(playList);
                                     RandomList.Add(playList);
+                                    first = PlayListSource.Count == 1;
                                 }
                                 
-                                if (PlayListSource.Count == 1)
+                                if (first)
                                 {
-                                    EventAggregator.GetEvent<PlayEvent>().Publish(PlayListSource[0].musicId);
+                                    EventAggregator.GetEvent<PlayEvent>().Publish(playList.musicId);
                                 }
                             }
                             ShowCurrentPlay();
