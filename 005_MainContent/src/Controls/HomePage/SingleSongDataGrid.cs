@@ -25,9 +25,12 @@ namespace MainContent.Controls.HomePage
 
             InitializeComponent();
 
-            // We need watch the size of main window, as size maxi or not
+            // We need watch the size of main window, as size maxi or not, but only while this
+            // control is loaded, so a control left behind by navigation is not kept alive by it.
 
-            System.Windows.Application.Current.MainWindow.SizeChanged += MainWindow_SizeChanged;
+            Loaded += (s, e) => System.Windows.Application.Current.MainWindow.SizeChanged += MainWindow_SizeChanged;
+
+            Unloaded += (s, e) => System.Windows.Application.Current.MainWindow.SizeChanged -= MainWindow_SizeChanged;
 
         }
 
