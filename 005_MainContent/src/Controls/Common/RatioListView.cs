@@ -44,9 +44,9 @@ namespace MainContent.Controls.Common
                     double sumWidth = 0;
                     foreach (var column in gridView.Columns)
                     {
-                        // A column with zero or negative width stops the whole update before any
-                        // width is written, so the columns are never left half-scaled.
-                        if (column.Width <= 0)
+                        // A column with zero, negative or auto (NaN) width stops the whole update
+                        // before any width is written, so the columns are never left half-scaled.
+                        if (double.IsNaN(column.Width) || column.Width <= 0)
                         {
                             return;
                         }
