@@ -392,7 +392,8 @@ namespace MainContent.ViewModel
                         musicType = musicType + model.categoryName + " | ";
                     }
                     //去除最后的" | "符号
-                    musicType = musicType.Substring(0, musicType.Length - 2);
+                    if (!string.IsNullOrEmpty(musicType))
+                        musicType = musicType.Substring(0, musicType.Length - 3);
                     //订阅专辑Visible
                     CancelFollowAlbum = AlbumDetail.isFollow == 1 ? Visibility.Visible : Visibility.Collapsed;
                     //评论标题
