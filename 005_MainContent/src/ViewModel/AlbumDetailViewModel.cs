@@ -609,8 +609,9 @@ namespace MainContent.ViewModel
                   Login();
                   return;
               }
-              // Empty text is ignored. Text that is not empty is sent trimmed.
-              if (string.IsNullOrEmpty(text.Text))
+              // Empty or blank text is ignored, as is a comment while no album is loaded. Other
+              // text is sent trimmed.
+              if (string.IsNullOrWhiteSpace(text.Text) || AlbumDetail == null)
               {
                   return;
               }
