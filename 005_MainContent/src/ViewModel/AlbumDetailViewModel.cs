@@ -651,7 +651,7 @@ namespace MainContent.ViewModel
               {
                   // isfollow is a string flag. "false" sends a follow with isFollow 1, and any
                   // other non-empty value sends an unfollow with isFollow 0. The local flag
-                  // changes only after a non-null response.
+                  // changes only after a response with result code "1".
                   if (song.isfollow == "false")
                   {
                       HttpFactory.MusicFollow(new MusicFollowRequest
@@ -667,7 +667,7 @@ namespace MainContent.ViewModel
                           }
                       }).ContinueWith(res =>
                       {
-                          if (res.Result != null)
+                          if (res.Result?.result?.code == "1")
                           {
                               song.isfollow = "true";
                               ShowTipBox("添加收藏成功!");
@@ -693,7 +693,7 @@ namespace MainContent.ViewModel
                           }
                       }).ContinueWith(res =>
                       {
-                          if (res.Result != null)
+                          if (res.Result?.result?.code == "1")
                           {
                               song.isfollow = "false";
                               ShowTipBox("取消收藏成功!");
