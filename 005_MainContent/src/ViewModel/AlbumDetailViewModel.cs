@@ -780,7 +780,7 @@ namespace MainContent.ViewModel
                   }
               }).ContinueWith(res =>
               {
-                  if (res != null && res.Result.result.code == "1")
+                  if (res.Result?.result?.code == "1")
                   {
                       if (isThumb)
                       {
