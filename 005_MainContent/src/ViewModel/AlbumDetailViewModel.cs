@@ -894,11 +894,13 @@ namespace MainContent.ViewModel
                   //默认浏览器路径
                   var key = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command\");
                   var browserCommand = key.GetValue("").ToString();
-                  int isHavePinYin = 0;
+                  key.Dispose();
+                  int isHavePinYin = browserCommand.Length - 1;
                   int num = 0;
                   // Counts double quotes from the start of the default browser command and stops
                   // at the second one. The index of that quote marks where the quoted executable
-                  // path ends.
+                  // path ends. A command that does not start with a quote has its executable path
+                  // end before the first space, or at the end of the command.
                   for (int i = 0; i < browserCommand.Length; i++)
                   {
                       if (browserCommand[i] == '"')
@@ -910,11 +912,16 @@ namespace MainContent.ViewModel
                           isHavePinYin = i;
                           break;
                       }
+                      if (num == 0 && browserCommand[i] == ' ')
+                      {
+                          isHavePinYin = i - 1;
+                          break;
+                      }
                   }
-                  // Only the part of the registry command up to and including its second double
-                  // quote is passed as the program to start. For a value like "C:\b\b.exe" --
-                  // "%1", that is "C:\b\b.exe" with its quotes, so spaces in the path stay inside
-                  // one argument.
+                  // Only the executable path of the registry command is passed as the program to
+                  // start. For a value like "C:\b\b.exe" -- "%1", that is "C:\b\b.exe" with its
+                  // quotes, so spaces in the path stay inside one argument; for C:\b\b.exe %1 it is
+                  // C:\b\b.exe.
                   Process.Start(browserCommand.Substring(0, isHavePinYin + 1), "http://music-store.example/page/album.html?id=" + model.albumId);
                   // Picking the purchase entry only opens the browser, so the combo box is reset
                   // to the last real quality choice and the purchase entry never stays selected.
