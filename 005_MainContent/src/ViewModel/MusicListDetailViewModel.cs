@@ -278,7 +278,9 @@ namespace MainContent.ViewModel
                     _tabChangedCommand = new DelegateCommand<TabControl>(tab =>
                     {
                         var tabItem = tab.SelectedItem as TabItem;
-                        if (tabItem == null)
+                        // The tabs also change while no list is loaded (a failed load, or a
+                        // switch while it loads).
+                        if (tabItem == null || MusicListDetail == null)
                         {
                             return;
                         }
