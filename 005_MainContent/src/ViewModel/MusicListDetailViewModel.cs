@@ -358,9 +358,9 @@ namespace MainContent.ViewModel
                                     }
                                 }).ContinueWith(res =>
                                 {
-                                    // Any non-null response counts as success here; the result
-                                    // code is not checked, unlike the like and load calls.
-                                    if (res.Result != null)
+                                    // Only result code "1" counts as success, as for the like and
+                                    // load calls.
+                                    if (res.Result?.result?.code == "1")
                                     {
                                         song.isfollow = "true";
                                         ShowTipBox("添加收藏成功!");
@@ -386,7 +386,7 @@ namespace MainContent.ViewModel
                                     }
                                 }).ContinueWith(res =>
                                 {
-                                    if (res.Result != null)
+                                    if (res.Result?.result?.code == "1")
                                     {
                                         song.isfollow = "false";
                                         ShowTipBox("取消收藏成功!");
