@@ -518,9 +518,9 @@ namespace MainContent.ViewModel
                             Login();
                             return;
                         }
-                        // Empty text is ignored, but text made only of spaces is still sent and
-                        // trimmed to an empty comment.
-                        if (string.IsNullOrEmpty(text.Text))
+                        // Empty text, text made only of spaces, and a comment while no list is
+                        // loaded are ignored.
+                        if (string.IsNullOrWhiteSpace(text.Text) || MusicListDetail == null)
                         {
                             return;
                         }
