@@ -117,12 +117,15 @@ namespace MainContent.ViewModel
 						// ignored until then.
 						if (this.homePage != null)
 						{
-							// SelectedIndex is used directly against all three charts. This
-							// assumes the day, week and month lists share the same category order
-							// and length as the combo box. A selection of -1 would throw.
-							this.DayHotSingleList = this.homePage.hotDayMusic.items[p.SelectedIndex].musiclist;
-							this.WeekHotSingleList = this.homePage.hotWeekMusic.items[p.SelectedIndex].musiclist;
-							this.MonthHotSingleList = this.homePage.hotMonthMusic.items[p.SelectedIndex].musiclist;
+							// The combo box leaves out categories with a blank or missing name, so
+							// SelectedIndex is turned back into the position of that category in the
+							// day chart, and that position is used against all three charts. This
+							// assumes the day, week and month lists share the same category order. A
+							// selection of -1 would throw.
+							int index = this.homePage.hotDayMusic.items.IndexOf(this.homePage.hotDayMusic.items.Where(x => x != null && !string.IsNullOrWhiteSpace(x.categoryName)).ElementAt(p.SelectedIndex));
+							this.DayHotSingleList = this.homePage.hotDayMusic.items[index].musiclist;
+							this.WeekHotSingleList = this.homePage.hotWeekMusic.items[index].musiclist;
+							this.MonthHotSingleList = this.homePage.hotMonthMusic.items[index].musiclist;
 						}
 					});
 				}
@@ -1174,14 +1177,12 @@ namespace MainContent.ViewModel
 			        LatestAlbumsReleasedTime = homePage.latestReleaseAlbum.releaseTime;
 			        RecommendedAlbumList = homePage.recommendedAlbum.items;
 			        RecommendedHotSingleList = homePage.recommendedMusic.items;
-			        // Categories with a blank name are left out of the combo box, but the chart
-			        // lists are still indexed by combo position in MusicCategorySelectionChanged.
-			        // A skipped blank name shifts every later index against hotDayMusic.items.
+			        // Categories with a blank or missing name are left out of the combo box;
+			        // MusicCategorySelectionChanged skips them too when it turns the combo position
+			        // back into a chart index.
 			        foreach (HotMusicSingleItemsItem item in homePage.hotDayMusic.items)
 			        {
-				        // If categoryName is null, Trim throws here, so the check covers blank
-				        // names only, not missing ones.
-				        if (item != null && item.categoryName.Trim() != string.Empty)
+				        if (item != null && !string.IsNullOrWhiteSpace(item.categoryName))
 				        {
 					        Application.Current.Dispatcher.Invoke(() =>
 					        {

@@ -216,18 +216,20 @@ namespace MainContent.ViewModel.Home
             {
                 if (this._musicCategorySelectionChanged == null)
                 {
-                    // The ComboBox's SelectedIndex is used as the index into all three charts, in
-                    // the order MusicCategoryList was filled from hotDayMusic. An index of -1,
-                    // when nothing is selected, would throw.
+                    // The ComboBox's SelectedIndex is turned back into the position of that
+                    // category in hotDayMusic, skipping the blank or missing names that
+                    // MusicCategoryList left out, and that position is the index into all three
+                    // charts. An index of -1, when nothing is selected, would throw.
                     this._musicCategorySelectionChanged = new DelegateCommand<ComboBox>(p =>
                     {
                         if (this.homePage != null)
                         {
+                            int index = homePage.hotDayMusic.items.IndexOf(homePage.hotDayMusic.items.Where(x => x != null && !string.IsNullOrWhiteSpace(x.categoryName)).ElementAt(p.SelectedIndex));
                             // Each chart list is replaced by assignment rather than edited in
                             // place, so the bound views update through the property setters.
-                            DayHotSingleList = homePage.hotDayMusic.items[p.SelectedIndex].musiclist;
-                            WeekHotSingleList = homePage.hotWeekMusic.items[p.SelectedIndex].musiclist;
-                            MonthHotSingleList = homePage.hotMonthMusic.items[p.SelectedIndex].musiclist;
+                            DayHotSingleList = homePage.hotDayMusic.items[index].musiclist;
+                            WeekHotSingleList = homePage.hotWeekMusic.items[index].musiclist;
+                            MonthHotSingleList = homePage.hotMonthMusic.items[index].musiclist;
                         }
 
                     });
@@ -829,12 +831,11 @@ namespace MainContent.ViewModel.Home
                     //动态添加音乐类型
                     foreach (HotMusicSingleItemsItem item in homePage.hotDayMusic.items)
                     {
-                        // Categories are filled from the day chart alone.
-                        // MusicCategorySelectionChanged uses the selected index for the week and
-                        // month charts too, so all three must list categories in the same order
-                        // and count, and an entry skipped here for a blank name moves later
-                        // indices out of step.
-                        if (item != null && item.categoryName.Trim() != string.Empty)
+                        // Categories are filled from the day chart alone, leaving out blank or
+                        // missing names. MusicCategorySelectionChanged skips the same entries to
+                        // find the chart index, and uses it for the week and month charts too,
+                        // so all three must list categories in the same order.
+                        if (item != null && !string.IsNullOrWhiteSpace(item.categoryName))
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
