@@ -234,8 +234,9 @@ namespace MainContent.ViewModel
                             // to SongMenuList.
                             SongMenuList = ViewModelBase.GlobalData.SongMenuList;
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
+                            LogHelper.Info(e.StackTrace);
                         }
                     });
                 }

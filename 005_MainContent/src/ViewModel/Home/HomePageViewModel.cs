@@ -313,8 +313,8 @@ namespace MainContent.ViewModel.Home
                                 var popups = UiTreeHelper.FindVisualChild<Popup>(stackpanel.Parent as Grid);
                                 // Closing and reopening the popup makes it open again even when it
                                 // was already showing, for example after a right-click on another
-                                // row. Any exception in this step is swallowed, so the menu simply
-                                // does not appear.
+                                // row. Any exception in this step is logged, and the menu does not
+                                // appear.
                                 popups[0].IsOpen = false;
                                 popups[0].IsOpen = true;
                             }
@@ -325,8 +325,9 @@ namespace MainContent.ViewModel.Home
                                 MusicIdList.Add(recommendedMusicItem.musicId);
                             }
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
+                            LogHelper.Info(e.StackTrace);
                         }
                     });
                 }
