@@ -274,12 +274,12 @@ namespace MainContent.ViewModel
                                         }
                                     }).ContinueWith(res =>
                                     {
-                                        // A null result means failure. A faulted task throws from
-                                        // Result inside this continuation, and that exception goes
+                                        // Only result code "1" counts as success. A faulted task throws
+                                        // from Result inside this continuation, and that exception goes
                                         // unobserved. isfollow changes only after the server
                                         // responds, so a second click before then sends the same
                                         // request again.
-                                        if (res.Result != null)
+                                        if (res.Result?.result?.code == "1")
                                         {
                                             recommended.isfollow = "true";
                                             base.ShowTipBox("添加收藏成功!");
@@ -302,7 +302,7 @@ namespace MainContent.ViewModel
                                         }
                                     }).ContinueWith(res =>
                                     {
-                                        if (res.Result != null)
+                                        if (res.Result?.result?.code == "1")
                                         {
                                             recommended.isfollow = "false";
                                             base.ShowTipBox("取消收藏成功!");
