@@ -99,6 +99,10 @@ namespace MainContent.ViewModel
         private string _bitrate;
         private string _format;
         private string _orderBy = "DS";
+        /// <summary>
+        /// Number of the latest album query; a reply to an older one is dropped.
+        /// </summary>
+        private int _albumQuery;
         
         public CategoryViewModel(IEventAggregator eventAggregator, IRegionManager regionManager) : base(eventAggregator, regionManager)
         {
@@ -163,8 +167,9 @@ namespace MainContent.ViewModel
         private void GetAlbumByCategory()
         {
 
-            // Shows the loading page before the request starts. The continuation hides it again
-            // whether or not a result came back, so it is not left visible.
+            // Shows the loading page before the request starts. The continuation of the latest
+            // query hides it again whether or not a result came back, so it is not left visible.
+            var query = System.Threading.Interlocked.Increment(ref _albumQuery);
             EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Visible);
 
             HttpFactory.GetAlbumByCategory(new GetAlbumByCategoryRequest()
@@ -187,6 +192,10 @@ namespace MainContent.ViewModel
                 }
             }).ContinueWith(res =>
             {
+                // A reply that arrives after a newer query started would show albums of the old
+                // filters, so it is dropped.
+                if (query != _albumQuery)
+                    return;
                 // When the request fails, the previous CategorySource is kept, so the grid still
                 // shows the last successful result.
                 if (res.Result != null)
