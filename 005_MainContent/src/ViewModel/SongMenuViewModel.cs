@@ -33,6 +33,8 @@ namespace MainContent.ViewModel
         private ICommand _slectedCommand;
         private ICommand _popLoadedCommand;
         private Popup _pop;
+        // Number of the latest list request; a reply to an older one is dropped.
+        private int _listQuery;
 
         #endregion
 
@@ -137,8 +139,9 @@ namespace MainContent.ViewModel
 
         private void GetMusicListByCategory(int id)
         {
-            // The overlay is shown before the request and hidden in the continuation, whether or
-            // not data came back.
+            // The overlay is shown before the request and hidden in the continuation of the latest
+            // request, whether or not data came back.
+            var query = System.Threading.Interlocked.Increment(ref _listQuery);
             EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Visible);
             HttpFactory.GetMusicByCategory(new GetMusicByCategoryRequest()
             {
@@ -154,6 +157,10 @@ namespace MainContent.ViewModel
                 }
             }).ContinueWith(res =>
             {
+                // A reply that arrives after a newer request started belongs to a category no
+                // longer chosen, so it is dropped.
+                if (query != _listQuery)
+                    return;
                 // A null result keeps the previous list on screen.
                 if (res.Result != null)
                     SongMenuList = res.Result.content.items;
