@@ -428,11 +428,11 @@ namespace MainContent.ViewModel.Search
                 {
                     if (res.Result != null)
                     {
-                        // Only the section for the active tab is replaced. The other sections keep
-                        // the results of SearchAll.
-                        if (TabSelectIndex == 0)
+                        // Only the section of the type that was asked for is replaced, even if the
+                        // tab changed meanwhile. The other sections keep the results of SearchAll.
+                        if (t == "album")
                             SearchAllResult.album = res.Result.content.album;
-                        else if (TabSelectIndex == 3)
+                        else if (t == "track")
                             SearchAllResult.track = res.Result.content.track;
                     }
                     EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Collapsed);
