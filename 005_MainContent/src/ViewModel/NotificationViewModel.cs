@@ -148,12 +148,12 @@ namespace MainContent.ViewModel
                 });
 
 
-                // If a list already exists, only messages whose id is new are popped up, and only
-                // when the new list is longer than the old one. On the first load, every unread
-                // message with dialogStatus 1 pops up.
+                // If a list already exists, only messages whose id is new are popped up, also when
+                // others went away meanwhile. On the first load, every unread message with
+                // dialogStatus 1 pops up.
                 if (MessageList.Count != 0)
                 {
-                    if (list.Count > MessageList.Count)
+                    if (list.Select(x => x.messageId).Except(MessageList.Select(x => x.messageId)).Any())
                     {
                         var exitedIdList = MessageList.Select(x => x.messageId);
                         foreach (var item in list)
