@@ -383,8 +383,9 @@ namespace MainContent.ViewModel
 
         /// <summary>
         /// Opens whatever the message links to. A musiclist or album message navigates inside
-        /// MainContentRegion unless that view is already current. Download and area messages open a
-        /// web page, and "other" opens its content only when it is an absolute http or https URL.
+        /// MainContentRegion unless that view already shows the same list or album. Download and
+        /// area messages open a web page, and "other" opens its content only when it is an
+        /// absolute http or https URL.
         /// Any exception is swallowed.
         /// </summary>
         private void ReadMessage(MessageItem item)
@@ -399,7 +400,7 @@ namespace MainContent.ViewModel
                     // A non-numeric contentId yields 0, and navigation still happens with that id.
                     int.TryParse(item.contentId, out id);
                     parameters.Add("musiclistId", id);
-                    if (journal.CurrentEntry.Uri.ToString() != "MusicListDetailView")
+                    if (journal.CurrentEntry.Uri.ToString() != "MusicListDetailView" || journal.CurrentEntry.Parameters["musiclistId"]?.ToString() != id.ToString())
                     {
                         RegionManager.RequestNavigate("MainContentRegion", "MusicListDetailView", parameters);
                     }
@@ -409,7 +410,7 @@ namespace MainContent.ViewModel
                     var journal = RegionManager.Regions["MainContentRegion"].NavigationService.Journal;
                     NavigationParameters parameters = new NavigationParameters();
                     parameters.Add("albumId", item.contentId);
-                    if (journal.CurrentEntry.Uri.ToString() != "AlbumDetailView")
+                    if (journal.CurrentEntry.Uri.ToString() != "AlbumDetailView" || journal.CurrentEntry.Parameters["albumId"]?.ToString() != item.contentId)
                     {
                         RegionManager.RequestNavigate("MainContentRegion", "AlbumDetailView", parameters);
                     }
