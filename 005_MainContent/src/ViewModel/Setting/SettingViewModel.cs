@@ -102,6 +102,7 @@ namespace MainContent.ViewModel.Setting
                         GlobalData.DownloadPath = dialog.SelectedPath + @"\";
                         LocalHiresOperation.SaveConfig(GlobalData.DownloadPath, "DownloadPath");
                     }
+                    dialog.Dispose();
                 });
                 return _setPathCommand;
             }
