@@ -181,7 +181,9 @@ namespace MainContent.ViewModel.Setting
                 }
             }).ContinueWith(res =>
             {
-                if(res != null)
+                // Only a reply with result code "1" and version content is compared; a failed or
+                // empty reply leaves the update flag as it was.
+                if (res.Result?.result?.code == "1" && res.Result.content?.version != null)
                 {
                     Vinfo = res.Result.content.version;
                     var vInfoV = new Version(Vinfo.versionName);
