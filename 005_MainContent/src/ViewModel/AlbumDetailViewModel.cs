@@ -392,7 +392,8 @@ namespace MainContent.ViewModel
                         musicType = musicType + model.categoryName + " | ";
                     }
                     //去除最后的" | "符号
-                    musicType = musicType.Substring(0, musicType.Length - 2);
+                    if (!string.IsNullOrEmpty(musicType))
+                        musicType = musicType.Substring(0, musicType.Length - 3);
                     //订阅专辑Visible
                     CancelFollowAlbum = AlbumDetail.isFollow == 1 ? Visibility.Visible : Visibility.Collapsed;
                     //评论标题
@@ -608,8 +609,9 @@ namespace MainContent.ViewModel
                   Login();
                   return;
               }
-              // Empty text is ignored. Text that is not empty is sent trimmed.
-              if (string.IsNullOrEmpty(text.Text))
+              // Empty or blank text is ignored, as is a comment while no album is loaded. Other
+              // text is sent trimmed.
+              if (string.IsNullOrWhiteSpace(text.Text) || AlbumDetail == null)
               {
                   return;
               }
@@ -649,7 +651,7 @@ namespace MainContent.ViewModel
               {
                   // isfollow is a string flag. "false" sends a follow with isFollow 1, and any
                   // other non-empty value sends an unfollow with isFollow 0. The local flag
-                  // changes only after a non-null response.
+                  // changes only after a response with result code "1".
                   if (song.isfollow == "false")
                   {
                       HttpFactory.MusicFollow(new MusicFollowRequest
@@ -665,7 +667,7 @@ namespace MainContent.ViewModel
                           }
                       }).ContinueWith(res =>
                       {
-                          if (res.Result != null)
+                          if (res.Result?.result?.code == "1")
                           {
                               song.isfollow = "true";
                               ShowTipBox("添加收藏成功!");
@@ -691,7 +693,7 @@ namespace MainContent.ViewModel
                           }
                       }).ContinueWith(res =>
                       {
-                          if (res.Result != null)
+                          if (res.Result?.result?.code == "1")
                           {
                               song.isfollow = "false";
                               ShowTipBox("取消收藏成功!");
@@ -778,7 +780,7 @@ namespace MainContent.ViewModel
                   }
               }).ContinueWith(res =>
               {
-                  if (res != null && res.Result.result.code == "1")
+                  if (res.Result?.result?.code == "1")
                   {
                       if (isThumb)
                       {
@@ -892,11 +894,13 @@ namespace MainContent.ViewModel
                   //默认浏览器路径
                   var key = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command\");
                   var browserCommand = key.GetValue("").ToString();
-                  int isHavePinYin = 0;
+                  key.Dispose();
+                  int isHavePinYin = browserCommand.Length - 1;
                   int num = 0;
                   // Counts double quotes from the start of the default browser command and stops
                   // at the second one. The index of that quote marks where the quoted executable
-                  // path ends.
+                  // path ends. A command that does not start with a quote has its executable path
+                  // end before the first space, or at the end of the command.
                   for (int i = 0; i < browserCommand.Length; i++)
                   {
                       if (browserCommand[i] == '"')
@@ -908,11 +912,16 @@ namespace MainContent.ViewModel
                           isHavePinYin = i;
                           break;
                       }
+                      if (num == 0 && browserCommand[i] == ' ')
+                      {
+                          isHavePinYin = i - 1;
+                          break;
+                      }
                   }
-                  // Only the part of the registry command up to and including its second double
-                  // quote is passed as the program to start. For a value like "C:\b\b.exe" --
-                  // "%1", that is "C:\b\b.exe" with its quotes, so spaces in the path stay inside
-                  // one argument.
+                  // Only the executable path of the registry command is passed as the program to
+                  // start. For a value like "C:\b\b.exe" -- "%1", that is "C:\b\b.exe" with its
+                  // quotes, so spaces in the path stay inside one argument; for C:\b\b.exe %1 it is
+                  // C:\b\b.exe.
                   Process.Start(browserCommand.Substring(0, isHavePinYin + 1), "http://music-store.example/page/album.html?id=" + model.albumId);
                   // Picking the purchase entry only opens the browser, so the combo box is reset
                   // to the last real quality choice and the purchase entry never stays selected.

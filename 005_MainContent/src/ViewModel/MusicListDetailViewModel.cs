@@ -278,7 +278,9 @@ namespace MainContent.ViewModel
                     _tabChangedCommand = new DelegateCommand<TabControl>(tab =>
                     {
                         var tabItem = tab.SelectedItem as TabItem;
-                        if (tabItem == null)
+                        // The tabs also change while no list is loaded (a failed load, or a
+                        // switch while it loads).
+                        if (tabItem == null || MusicListDetail == null)
                         {
                             return;
                         }
@@ -356,9 +358,9 @@ namespace MainContent.ViewModel
                                     }
                                 }).ContinueWith(res =>
                                 {
-                                    // Any non-null response counts as success here; the result
-                                    // code is not checked, unlike the like and load calls.
-                                    if (res.Result != null)
+                                    // Only result code "1" counts as success, as for the like and
+                                    // load calls.
+                                    if (res.Result?.result?.code == "1")
                                     {
                                         song.isfollow = "true";
                                         ShowTipBox("添加收藏成功!");
@@ -384,7 +386,7 @@ namespace MainContent.ViewModel
                                     }
                                 }).ContinueWith(res =>
                                 {
-                                    if (res.Result != null)
+                                    if (res.Result?.result?.code == "1")
                                     {
                                         song.isfollow = "false";
                                         ShowTipBox("取消收藏成功!");
@@ -516,9 +518,9 @@ namespace MainContent.ViewModel
                             Login();
                             return;
                         }
-                        // Empty text is ignored, but text made only of spaces is still sent and
-                        // trimmed to an empty comment.
-                        if (string.IsNullOrEmpty(text.Text))
+                        // Empty text, text made only of spaces, and a comment while no list is
+                        // loaded are ignored.
+                        if (string.IsNullOrWhiteSpace(text.Text) || MusicListDetail == null)
                         {
                             return;
                         }

@@ -148,12 +148,12 @@ namespace MainContent.ViewModel
                 });
 
 
-                // If a list already exists, only messages whose id is new are popped up, and only
-                // when the new list is longer than the old one. On the first load, every unread
-                // message with dialogStatus 1 pops up.
+                // If a list already exists, only messages whose id is new are popped up, also when
+                // others went away meanwhile. On the first load, every unread message with
+                // dialogStatus 1 pops up.
                 if (MessageList.Count != 0)
                 {
-                    if (list.Count > MessageList.Count)
+                    if (list.Select(x => x.messageId).Except(MessageList.Select(x => x.messageId)).Any())
                     {
                         var exitedIdList = MessageList.Select(x => x.messageId);
                         foreach (var item in list)
@@ -383,8 +383,9 @@ namespace MainContent.ViewModel
 
         /// <summary>
         /// Opens whatever the message links to. A musiclist or album message navigates inside
-        /// MainContentRegion unless that view is already current. Download and area messages open a
-        /// web page, and "other" opens its content only when it is an absolute http or https URL.
+        /// MainContentRegion unless that view already shows the same list or album. Download and
+        /// area messages open a web page, and "other" opens its content only when it is an
+        /// absolute http or https URL.
         /// Any exception is swallowed.
         /// </summary>
         private void ReadMessage(MessageItem item)
@@ -399,7 +400,7 @@ namespace MainContent.ViewModel
                     // A non-numeric contentId yields 0, and navigation still happens with that id.
                     int.TryParse(item.contentId, out id);
                     parameters.Add("musiclistId", id);
-                    if (journal.CurrentEntry.Uri.ToString() != "MusicListDetailView")
+                    if (journal.CurrentEntry.Uri.ToString() != "MusicListDetailView" || journal.CurrentEntry.Parameters["musiclistId"]?.ToString() != id.ToString())
                     {
                         RegionManager.RequestNavigate("MainContentRegion", "MusicListDetailView", parameters);
                     }
@@ -409,7 +410,7 @@ namespace MainContent.ViewModel
                     var journal = RegionManager.Regions["MainContentRegion"].NavigationService.Journal;
                     NavigationParameters parameters = new NavigationParameters();
                     parameters.Add("albumId", item.contentId);
-                    if (journal.CurrentEntry.Uri.ToString() != "AlbumDetailView")
+                    if (journal.CurrentEntry.Uri.ToString() != "AlbumDetailView" || journal.CurrentEntry.Parameters["albumId"]?.ToString() != item.contentId)
                     {
                         RegionManager.RequestNavigate("MainContentRegion", "AlbumDetailView", parameters);
                     }
