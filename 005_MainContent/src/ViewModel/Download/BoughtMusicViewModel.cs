@@ -12,6 +12,7 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
+using Utilities.LogHelper;
 
 namespace MainContent.ViewModel.Download
 {
@@ -86,31 +87,42 @@ namespace MainContent.ViewModel.Download
                     }
                 }).ContinueWith(res =>
                 {
-                    if ((res.Result != null) && (res.Result.result.code == "1"))
+                    try
                     {
-                        // If the download folder is missing, no counts are computed and
-                        // downTraksCount keeps whatever the response set.
-                        if (Directory.Exists(GlobalData.DownloadPath))
+                        if ((res.Result != null) && (res.Result.result.code == "1"))
                         {
-                            foreach (var item in res.Result.content.page.content)
+                            // If the download folder is missing, no counts are computed and
+                            // downTraksCount keeps whatever the response set.
+                            if (Directory.Exists(GlobalData.DownloadPath))
                             {
-                                var downTrakcsCount = 0;
-                                foreach (var track in item.album.tracks)
+                                foreach (var item in res.Result.content.page.content)
                                 {
-                                    // Uses the same completion test as the detail screen.
-                                    // Placeholder files without an extension, for downloads still
-                                    // running, are not counted.
-                                    if (File.Exists(GlobalData.DownloadPath + MyDownloadViewModel.LocalFileName(track.name) + track.id + Path.GetExtension(track.downloadUrl)))
+                                    var downTrakcsCount = 0;
+                                    foreach (var track in item.album.tracks)
                                     {
-                                        downTrakcsCount++;
+                                        // Uses the same completion test as the detail screen.
+                                        // Placeholder files without an extension, for downloads still
+                                        // running, are not counted.
+                                        if (File.Exists(GlobalData.DownloadPath + MyDownloadViewModel.LocalFileName(track.name) + track.id + Path.GetExtension(track.downloadUrl)))
+                                        {
+                                            downTrakcsCount++;
+                                        }
                                     }
+                                    item.downTraksCount = downTrakcsCount;
                                 }
-                                item.downTraksCount = downTrakcsCount;
                             }
+                            // The list is assigned after the counts are set, so the bound view sees
+                            // finished numbers.
+                            BoughtMusicList = res.Result.content.page;
                         }
-                        // The list is assigned after the counts are set, so the bound view sees
-                        // finished numbers.
-                        BoughtMusicList = res.Result.content.page;
+                        // The overlay is hidden on a failure code too, and in the catch, so it
+                        // never stays on screen.
+                        EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Collapsed);
+                    }
+                    catch (Exception ex)
+                    {
+                        LogHelper.Error(ex);
+                        LogHelper.Info(ex.StackTrace);
                         EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Collapsed);
                     }
                 });
