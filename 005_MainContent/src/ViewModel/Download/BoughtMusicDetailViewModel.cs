@@ -354,31 +354,45 @@ namespace MainContent.ViewModel.Download
                 }).ContinueWith(res =>
                 {
                     // This continuation runs on a thread-pool thread. The result code "1" means
-                    // success, and any other result leaves the loading page showing.
-                    if ((res.Result != null) && (res.Result.result.code == "1"))
+                    // success. The loading page is hidden on any other result too, and in the
+                    // catch.
+                    try
                     {
-                        AlbumDetail = res.Result.content.album;
-                        // Local state comes from files alone. A file with the extension means
-                        // downloaded (2), and the extensionless placeholder alone means in
-                        // progress (1).
-                        if (Directory.Exists(GlobalData.DownloadPath))
+                        if ((res.Result != null) && (res.Result.result.code == "1"))
                         {
-                            foreach (var track in AlbumDetail.tracks)
+                            AlbumDetail = res.Result.content.album;
+                            // Local state comes from files alone. A file with the extension means
+                            // downloaded (2), and the extensionless placeholder alone means in
+                            // progress (1).
+                            if (Directory.Exists(GlobalData.DownloadPath))
                             {
-                                var localFile = GlobalData.DownloadPath + MyDownloadViewModel.LocalFileName(track.name) + track.id;
-                                if (File.Exists(localFile + Path.GetExtension(track.downloadUrl)))
+                                foreach (var track in AlbumDetail.tracks)
                                 {
-                                    track.downloadState = 2;
-                                }
-                                else if (File.Exists(localFile))
-                                {
-                                    track.downloadState = 1;
+                                    var localFile = GlobalData.DownloadPath + MyDownloadViewModel.LocalFileName(track.name) + track.id;
+                                    if (File.Exists(localFile + Path.GetExtension(track.downloadUrl)))
+                                    {
+                                        track.downloadState = 2;
+                                    }
+                                    else if (File.Exists(localFile))
+                                    {
+                                        track.downloadState = 1;
+                                    }
                                 }
                             }
+                            EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Collapsed);
+                            // The timer is started again here because OnNavigatedFrom stops it.
+                            percentTimer.Start();
                         }
+                        else
+                        {
+                            EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Collapsed);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        LogHelper.Error(ex);
+                        LogHelper.Info(ex.StackTrace);
                         EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Collapsed);
-                        // The timer is started again here because OnNavigatedFrom stops it.
-                        percentTimer.Start();
                     }
                 });
             }
