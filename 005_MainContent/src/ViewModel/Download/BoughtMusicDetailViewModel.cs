@@ -186,6 +186,12 @@ namespace MainContent.ViewModel.Download
                             {
                                 continue;
                             }
+                            // A track already in downList, e.g. downloaded singly after it was
+                            // checked, is not downloaded a second time.
+                            if (downList.Select(x => x.musicId).Contains(item.id))
+                            {
+                                continue;
+                            }
                             var localFile = GlobalData.DownloadPath + MyDownloadViewModel.LocalFileName(item.name) + item.id;
                             if (!File.Exists(localFile))
                             {
