@@ -304,6 +304,7 @@ namespace MainContent.ViewModel.Download
             catch (Exception ex)
             {
                 // Failures are logged and dropped, so a download can go ahead without any record.
+                LogHelper.Error(ex);
                 LogHelper.Info(ex.StackTrace);
             }
         }
