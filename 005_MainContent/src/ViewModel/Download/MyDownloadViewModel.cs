@@ -287,7 +287,12 @@ namespace MainContent.ViewModel.Download
                             }
                         }
 
-                        DownloadTracks.Add(track);
+                        // Added under LockList, the lock the collection was made synchronized
+                        // with, since this runs on a worker thread.
+                        lock (LockList)
+                        {
+                            DownloadTracks.Add(track);
+                        }
                     }
                 }
 
