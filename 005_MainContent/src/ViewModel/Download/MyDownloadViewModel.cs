@@ -72,6 +72,17 @@ namespace MainContent.ViewModel.Download
                             track.downloadState = (int) DownloadState.Pause;
                             currentFile.StopDownload = true;
                             downList.Remove(currentFile);
+                            // A running download frees its slot, so the first waiting one starts
+                            // now, as on a completion in PercentTimer_Tick.
+                            var next = downList.FirstOrDefault(x => x.waited);
+                            if (!currentFile.waited && next != null)
+                            {
+                                Task.Run(() =>
+                                {
+                                    next.Download(next.downloadUrl);
+                                });
+                                next.waited = false;
+                            }
                         }
                     });
                 }
@@ -151,6 +162,16 @@ namespace MainContent.ViewModel.Download
                             currentFile.StopDownload = true;
                             currentFile.delete = true;
                             downList.Remove(currentFile);
+                            // As in PauseCommand, a freed slot starts the first waiting download.
+                            var next = downList.FirstOrDefault(x => x.waited);
+                            if (!currentFile.waited && next != null)
+                            {
+                                Task.Run(() =>
+                                {
+                                    next.Download(next.downloadUrl);
+                                });
+                                next.waited = false;
+                            }
                         }
 
                         DownloadTracks.Remove(track);
