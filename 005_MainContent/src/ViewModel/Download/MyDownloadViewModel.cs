@@ -22,6 +22,7 @@ using HttpService.Models;
 using HttpService.Models.Response;
 using MainContent.Utils;
 using SharedStructure.PubSubEvent;
+using Utilities.LogHelper;
 
 namespace MainContent.ViewModel.Download
 {
@@ -329,6 +330,14 @@ namespace MainContent.ViewModel.Download
             }
             catch (Exception ex)
             {
+                // The error is logged, and the tracks read so far are shown and polled as above.
+                LogHelper.Error(ex);
+                LogHelper.Info(ex.StackTrace);
+                HaveData = DownloadTracks.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
+                if (!percentTimer.IsEnabled)
+                {
+                    percentTimer.Start();
+                }
                 // Hides the loading overlay on any failure so it is not left on screen.
                 EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Collapsed);
             }          
