@@ -234,10 +234,11 @@ namespace MainContent.ViewModel.LatestPlay
 
                         foreach (var recommended in LatestPlayList)
                         {
-                            // The free-trial flag and rights go with the song, as in
+                            // The album, free-trial flag and rights go with the song, as in
                             // LatestPlayCommand, so the queue's trial check applies to it.
                             PlayListModel playListModel = new PlayListModel()
                             {
+                                album = recommended.albumName,
                                 artist = recommended.artist,
                                 icon = recommended.icon,
                                 name = recommended.name,
