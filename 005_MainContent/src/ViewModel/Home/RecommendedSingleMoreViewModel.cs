@@ -157,6 +157,13 @@ namespace MainContent.ViewModel.Home
                 {
                     _playAllCommand = new DelegateCommand(() =>
                     {
+                        // An empty list leaves the current play queue untouched rather than
+                        // clearing it.
+                        if (MusicListSource.Count == 0)
+                        {
+                            return;
+                        }
+
                         // These two clears run outside LockList, unlike the adds below.
                         PlayListSource.Clear();
                         RandomList.Clear();
@@ -179,8 +186,7 @@ namespace MainContent.ViewModel.Home
                                 RandomList.Add(playListModel);
                             }
                         }
-                        // Expects a non-empty list; with no items, indexing the first song throws
-                        // after the queue has already been cleared.
+                        // The list is not empty here, so the first song exists.
                         EventAggregator.GetEvent<PlayEvent>().Publish(MusicListSource[0].musicId);
                     });
                 }
