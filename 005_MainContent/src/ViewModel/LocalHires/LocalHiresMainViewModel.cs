@@ -1131,8 +1131,8 @@ namespace MainContent.ViewModel.LocalHires
         }
         /// <summary>
         /// Compares a folder path against the sync list without regard to case. Item2 codes: 0
-        /// means an equal entry exists. 1 means an existing entry starts with the new path; that
-        /// entry is replaced in place by the new path. -1 means the new path starts with an
+        /// means an equal entry exists. 1 means an existing entry lies inside the new folder; that
+        /// entry is replaced in place by the new path. -1 means the new path lies inside an
         /// existing entry. -2 means there was no match, and only then is Item1 false. Returns null
         /// for a null or blank item or a null list.
         /// </summary>
@@ -1156,10 +1156,9 @@ namespace MainContent.ViewModel.LocalHires
                 }
                 else if (list[i].Length > item.Length)
                 {
-                    // This is a plain string prefix test, not a folder-boundary test. Example: for
-                    // a new path "D:\Mus", the entry "D:\Music" counts as contained and is
-                    // replaced.
-                    if (list[i].ToLower().StartsWith(item.ToLower()))
+                    // The prefix must end at a folder boundary. Example: for a new path "D:\Mus",
+                    // the entry "D:\Mus\Jazz" is contained and replaced, but "D:\Music" is not.
+                    if (list[i].ToLower().StartsWith(item.ToLower().TrimEnd('\\') + "\\"))
                     {
                         t = new Tuple<bool, int, string, string>(true, 1, item, list[i]);
                         // The list is modified here, inside the check. Code 1 therefore needs no
@@ -1171,7 +1170,7 @@ namespace MainContent.ViewModel.LocalHires
                 }
                 else if (list[i].Length < item.Length)
                 {
-                    if (item.ToLower().StartsWith(list[i].ToLower()))
+                    if (item.ToLower().StartsWith(list[i].ToLower().TrimEnd('\\') + "\\"))
                     {
                         t = new Tuple<bool, int, string, string>(true, -1, item, list[i]);
                         return t;
