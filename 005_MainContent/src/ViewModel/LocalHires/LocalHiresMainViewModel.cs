@@ -1202,11 +1202,13 @@ namespace MainContent.ViewModel.LocalHires
                             // the selected path.
                             if (r == System.Windows.Forms.DialogResult.Cancel)
                             {
+                                fb.Dispose();
                                 return;
                             }
                             try
                             {
                                 string Path = fb.SelectedPath.Trim();
+                                fb.Dispose();
                                 // An empty selection fails this check, so HasContain always gets a
                                 // non-blank path.
                                 if (System.IO.Directory.Exists(Path))
