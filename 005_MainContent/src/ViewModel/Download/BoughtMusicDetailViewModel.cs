@@ -74,11 +74,10 @@ namespace MainContent.ViewModel.Download
                         {
                             return;
                         }
-                        // The placeholder file is DownloadPath + name + id with no extension, the
-                        // name's invalid file-name characters made '_' as MyDownloadViewModel does.
-                        // A finished track is detected by the same path plus the URL's extension,
+                        // The placeholder file is DownloadPath + name + id with no extension. A
+                        // finished track is detected by the same path plus the URL's extension,
                         // e.g. "Song12" against "Song12.mp3".
-                        var localFile = GlobalData.DownloadPath + MyDownloadViewModel.LocalFileName(item.name) + item.id;
+                        var localFile = GlobalData.DownloadPath + item.name + item.id;
                         if (!File.Exists(localFile))
                         {
                             // An empty placeholder lets OnNavigatedTo show the track as in
@@ -192,7 +191,7 @@ namespace MainContent.ViewModel.Download
                             {
                                 continue;
                             }
-                            var localFile = GlobalData.DownloadPath + MyDownloadViewModel.LocalFileName(item.name) + item.id;
+                            var localFile = GlobalData.DownloadPath + item.name + item.id;
                             if (!File.Exists(localFile))
                             {
                                 File.Create(localFile).Close();
@@ -315,7 +314,7 @@ namespace MainContent.ViewModel.Download
             {
                 // A track counts as done only when a file with the URL's extension exists. Tracks
                 // with no downloadState of 1 are never touched here.
-                if ((track.downloadState == 1) && (File.Exists(GlobalData.DownloadPath + MyDownloadViewModel.LocalFileName(track.name) + track.id + Path.GetExtension(track.downloadUrl))))
+                if ((track.downloadState == 1) && (File.Exists(GlobalData.DownloadPath + track.name + track.id + Path.GetExtension(track.downloadUrl))))
                 {
                     track.downloadState = 2;
                     track.percent = 100;
@@ -375,7 +374,7 @@ namespace MainContent.ViewModel.Download
                             {
                                 foreach (var track in AlbumDetail.tracks)
                                 {
-                                    var localFile = GlobalData.DownloadPath + MyDownloadViewModel.LocalFileName(track.name) + track.id;
+                                    var localFile = GlobalData.DownloadPath + track.name + track.id;
                                     if (File.Exists(localFile + Path.GetExtension(track.downloadUrl)))
                                     {
                                         track.downloadState = 2;

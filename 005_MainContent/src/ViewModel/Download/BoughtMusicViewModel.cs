@@ -103,7 +103,7 @@ namespace MainContent.ViewModel.Download
                                         // Uses the same completion test as the detail screen.
                                         // Placeholder files without an extension, for downloads still
                                         // running, are not counted.
-                                        if (File.Exists(GlobalData.DownloadPath + MyDownloadViewModel.LocalFileName(track.name) + track.id + Path.GetExtension(track.downloadUrl)))
+                                        if (File.Exists(GlobalData.DownloadPath + track.name + track.id + Path.GetExtension(track.downloadUrl)))
                                         {
                                             downTrakcsCount++;
                                         }

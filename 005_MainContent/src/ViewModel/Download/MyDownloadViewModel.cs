@@ -348,7 +348,7 @@ namespace MainContent.ViewModel.Download
         /// Returns null for null. Each character invalid in a file name becomes '_', e.g. "x/y?"
         /// gives "x_y_".
         /// </summary>
-        internal static string LocalFileName(string name)
+        private static string LocalFileName(string name)
         {
             if (name == null)
             {
