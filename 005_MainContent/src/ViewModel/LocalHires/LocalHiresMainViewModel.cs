@@ -260,7 +260,7 @@ namespace MainContent.ViewModel.LocalHires
                             {
                                 var model = new SharedStructure.ModelBase.PlayListModel
                                 {
-                                    artist = m.artist,
+                                    artist = m.title,
                                     icon = m.imageData,
                                     path = m.path,
                                     name = m.name,
@@ -377,7 +377,7 @@ namespace MainContent.ViewModel.LocalHires
                             {
                                 var model = new SharedStructure.ModelBase.PlayListModel
                                 {
-                                    artist = m.artist,
+                                    artist = m.title,
                                     icon = m.imageData,
                                     path = m.path,
                                     name = m.name,
@@ -487,7 +487,7 @@ namespace MainContent.ViewModel.LocalHires
                             {
                                 var model = new SharedStructure.ModelBase.PlayListModel
                                 {
-                                    artist = m.artist,
+                                    artist = m.title,
                                     icon = m.imageData,
                                     path = m.path,
                                     name = m.name,
