@@ -22,6 +22,7 @@ using HttpService.Models;
 using HttpService.Models.Response;
 using MainContent.Utils;
 using SharedStructure.PubSubEvent;
+using Utilities.LogHelper;
 
 namespace MainContent.ViewModel.Download
 {
@@ -72,6 +73,17 @@ namespace MainContent.ViewModel.Download
                             track.downloadState = (int) DownloadState.Pause;
                             currentFile.StopDownload = true;
                             downList.Remove(currentFile);
+                            // A running download frees its slot, so the first waiting one starts
+                            // now, as on a completion in PercentTimer_Tick.
+                            var next = downList.FirstOrDefault(x => x.waited);
+                            if (!currentFile.waited && next != null)
+                            {
+                                Task.Run(() =>
+                                {
+                                    next.Download(next.downloadUrl);
+                                });
+                                next.waited = false;
+                            }
                         }
                     });
                 }
@@ -151,6 +163,16 @@ namespace MainContent.ViewModel.Download
                             currentFile.StopDownload = true;
                             currentFile.delete = true;
                             downList.Remove(currentFile);
+                            // As in PauseCommand, a freed slot starts the first waiting download.
+                            var next = downList.FirstOrDefault(x => x.waited);
+                            if (!currentFile.waited && next != null)
+                            {
+                                Task.Run(() =>
+                                {
+                                    next.Download(next.downloadUrl);
+                                });
+                                next.waited = false;
+                            }
                         }
 
                         DownloadTracks.Remove(track);
@@ -287,7 +309,12 @@ namespace MainContent.ViewModel.Download
                             }
                         }
 
-                        DownloadTracks.Add(track);
+                        // Added under LockList, the lock the collection was made synchronized
+                        // with, since this runs on a worker thread.
+                        lock (LockList)
+                        {
+                            DownloadTracks.Add(track);
+                        }
                     }
                 }
 
@@ -303,6 +330,14 @@ namespace MainContent.ViewModel.Download
             }
             catch (Exception ex)
             {
+                // The error is logged, and the tracks read so far are shown and polled as above.
+                LogHelper.Error(ex);
+                LogHelper.Info(ex.StackTrace);
+                HaveData = DownloadTracks.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
+                if (!percentTimer.IsEnabled)
+                {
+                    percentTimer.Start();
+                }
                 // Hides the loading overlay on any failure so it is not left on screen.
                 EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Collapsed);
             }          
