@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
 using Utilities.LogHelper;
@@ -49,7 +53,13 @@ namespace Utilities.SerializationHelper
 
         }
 
-        public static object Deserialize(string filePath)
+        /// <summary>
+        /// 文件还原对象 解压；只还原 type 及其字段所含的类型，文件里有其他类型时返回 null
+        /// </summary>
+        /// <param name="filePath"></param>
+        /// <param name="type">文件应保存的对象类型</param>
+        /// <returns></returns>
+        public static object Deserialize(string filePath, Type type)
         {
             if (!File.Exists(filePath))
             {
@@ -77,6 +87,7 @@ namespace Utilities.SerializationHelper
                             }
 
                             BinaryFormatter bf = new BinaryFormatter();
+                            bf.Binder = new TypeGraphBinder(type);
                             originalStream.Position = 0;
                             return bf.Deserialize(originalStream);
                         }
@@ -88,6 +99,70 @@ namespace Utilities.SerializationHelper
                     LogHelper.LogHelper.Info(ex.StackTrace);
                     return null;
                 }
+            }
+        }
+
+        /// <summary>
+        /// 只允许 type 及其可序列化字段（含基类、数组元素、泛型参数）所涉及的类型
+        /// </summary>
+        private class TypeGraphBinder : SerializationBinder
+        {
+            private readonly HashSet<Type> _types = new HashSet<Type>();
+
+            public TypeGraphBinder(Type type)
+            {
+                Add(type);
+            }
+
+            private void Add(Type type)
+            {
+                if (type.IsArray)
+                {
+                    Add(type.GetElementType());
+                    return;
+                }
+                foreach (var argument in type.GetGenericArguments())
+                {
+                    Add(argument);
+                }
+                // 泛型按定义登记，如 Collection<T> 的字段声明为 IList<T>，实际保存的是 List<T>
+                if (!_types.Add(type.IsGenericType ? type.GetGenericTypeDefinition() : type))
+                {
+                    return;
+                }
+                for (var t = type; t != null; t = t.BaseType)
+                {
+                    foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!field.IsNotSerialized)
+                        {
+                            Add(field.FieldType);
+                        }
+                    }
+                }
+            }
+
+            private bool Allowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return Allowed(type.GetElementType());
+                }
+                if (type.IsGenericType)
+                {
+                    return _types.Contains(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(Allowed);
+                }
+                return _types.Contains(type);
+            }
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !Allowed(type))
+                {
+                    throw new SerializationException("Type not allowed: " + typeName);
+                }
+                return type;
             }
         }
     }

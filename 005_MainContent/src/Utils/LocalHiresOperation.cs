@@ -137,7 +137,7 @@ namespace MainContent.Utils
             LocalHiresSingleSong alphabeticalList, LocalHiresSingleSong antiAlphabeticalList,
             ObservableCollection<int> number, IEventAggregator eventAggregator)
         {
-            var data = SerializationHelper.Deserialize(file) as LocalHiresData;
+            var data = SerializationHelper.Deserialize(file, typeof(LocalHiresData)) as LocalHiresData;
             if (data == null) return;
             hasLocalMusicFound = data.AtoZ.Count > 0;
             Fill(data, albumList, artistList, albumOrderList, alphabeticalList, antiAlphabeticalList, number);
