@@ -82,5 +82,18 @@ namespace SyneRix.Tests
             Assert.True(helper.TableExits("Sample"));
             Assert.Equal("it's", table.Rows[0]["name"]);
         }
+
+        [Fact]
+        public void SqliteBatchWithAFailingStatementSavesNothingAndSaysSo()
+        {
+            var helper = new SQLiteHelper();
+            helper.CreateDB();
+            helper.ExecuteNonQuery("CREATE TABLE Batch (id INTEGER PRIMARY KEY)");
+            var insert = new KeyValuePair<string, SQLiteParameter[]>("INSERT INTO Batch (id) VALUES (1)", null);
+
+            Assert.False(helper.ExecuteNonQueryBatch(new List<KeyValuePair<string, SQLiteParameter[]>> { insert, insert }));
+            Assert.Equal(0, helper.ExecuteQuery("SELECT * FROM Batch").Rows.Count);
+            Assert.True(helper.ExecuteNonQueryBatch(new List<KeyValuePair<string, SQLiteParameter[]>> { insert }));
+        }
     }
 }

@@ -50,10 +50,10 @@ namespace Utilities.SqlLiteHelper
         /// </summary>
         /// <param name="sql">sql语句</param>
         /// <param name="parameters">Sql语句的参数</param>
-        /// <returns>影响的行数</returns>
+        /// <returns>影响的行数，执行失败返回-1</returns>
         public int ExecuteNonQuery(string sql, params SQLiteParameter[] parameters)
         {
-            int result = 0;
+            int result = -1;
             using (SQLiteConnection conn = new SQLiteConnection(_connectionString))
             {
                 using (SQLiteCommand command = new SQLiteCommand(conn))
@@ -81,7 +81,8 @@ namespace Utilities.SqlLiteHelper
         /// 批量执行sql
         /// </summary>
         /// <param name="list"></param>
-        public void ExecuteNonQueryBatch(List<KeyValuePair<string, SQLiteParameter[]>> list)
+        /// <returns>全部执行并提交返回true，失败则回滚并返回false</returns>
+        public bool ExecuteNonQueryBatch(List<KeyValuePair<string, SQLiteParameter[]>> list)
         {
             using (SQLiteConnection conn = new SQLiteConnection(_connectionString))
             {
@@ -92,7 +93,7 @@ namespace Utilities.SqlLiteHelper
                 catch (Exception ex)
                 {
                     LogHelper.LogHelper.Info(ex.StackTrace);
-                    return;
+                    return false;
                 }
 
                 using (var transaction = conn.BeginTransaction())
@@ -114,11 +115,13 @@ namespace Utilities.SqlLiteHelper
                                 command.ExecuteNonQuery();
                             }
                             transaction.Commit();
+                            return true;
                         }
                         catch (Exception ex)
                         {
                             transaction.Rollback();
                             LogHelper.LogHelper.Info(ex.StackTrace);
+                            return false;
                         }
                     }
                 }
@@ -161,7 +164,7 @@ namespace Utilities.SqlLiteHelper
         /// </summary>
         /// <param name="sql"></param>
         /// <param name="parameters"></param>
-        /// <returns></returns>
+        /// <returns>查询失败返回null</returns>
         public DataTable ExecuteQuery(string sql, params SQLiteParameter[] parameters)
         {
             using (SQLiteConnection conn = new SQLiteConnection(_connectionString))
@@ -182,6 +185,7 @@ namespace Utilities.SqlLiteHelper
                     catch (Exception e)
                     {
                         LogHelper.LogHelper.Info(e.StackTrace);
+                        return null;
                     }
                     return table;
                 }
@@ -196,11 +200,13 @@ namespace Utilities.SqlLiteHelper
         /// <returns></returns>
         public SQLiteDataReader ExecuteReader(string sql, params SQLiteParameter[] parameters)
         {
+            SQLiteConnection connection = null;
+            SQLiteCommand command = null;
             try
             {
                 //必须new，using的话没办法返回，那样调用方碰到DataReader没法自动释放
-                var connection = new SQLiteConnection(_connectionString);
-                var command = new SQLiteCommand(sql, connection);
+                connection = new SQLiteConnection(_connectionString);
+                command = new SQLiteCommand(sql, connection);
                 if (parameters.Length > 0)
                 {
                     command.Parameters.AddRange(parameters);
@@ -211,6 +217,8 @@ namespace Utilities.SqlLiteHelper
             }
             catch (Exception e)
             {
+                command?.Dispose();
+                connection?.Dispose();
                 LogHelper.LogHelper.Info(e.StackTrace);
                 return null;
             }

@@ -312,7 +312,7 @@ namespace MainContent.ViewModel.LatestPlay
             }
             string sqlCmd = "SELECT * FROM RecentlyPlay";
             var dt = Sessions.SqLiteHelper.ExecuteQuery(sqlCmd);
-            if (dt.Rows.Count == 0)
+            if (dt == null || dt.Rows.Count == 0)
             {
                 return;
             }
