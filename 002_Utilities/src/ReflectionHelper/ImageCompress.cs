@@ -16,16 +16,23 @@ namespace Utilities.ReflectionHelper
         {
             using (var srcBmp = new System.Drawing.Bitmap(img))
             {
-                ImageCodecInfo myImageCodecInfo = GetEncoder(img.RawFormat);
+                // 原格式没有编码器（如 Icon、内存位图）时按 JPEG 编码
+                ImageCodecInfo myImageCodecInfo = GetEncoder(img.RawFormat) ?? GetEncoder(ImageFormat.Jpeg);
                 Encoder myEncoder = Encoder.Quality;
                 EncoderParameters myEncoderParameters = new EncoderParameters(1);
                 EncoderParameter myEncoderParameter = new EncoderParameter(myEncoder, quality);
                 myEncoderParameters.Param[0] = myEncoderParameter;
                 using (var stream = new MemoryStream())
                 {
-                    srcBmp.Save(stream, myImageCodecInfo, myEncoderParameters);
-                    myEncoderParameters.Dispose();
-                    myEncoderParameter.Dispose();
+                    try
+                    {
+                        srcBmp.Save(stream, myImageCodecInfo, myEncoderParameters);
+                    }
+                    finally
+                    {
+                        myEncoderParameters.Dispose();
+                        myEncoderParameter.Dispose();
+                    }
                     return stream.ToArray();
                 }
                 
@@ -34,7 +41,7 @@ namespace Utilities.ReflectionHelper
 
         private static ImageCodecInfo GetEncoder(ImageFormat format)
         {
-            ImageCodecInfo[] codecs = ImageCodecInfo.GetImageDecoders();
+            ImageCodecInfo[] codecs = ImageCodecInfo.GetImageEncoders();
             foreach (ImageCodecInfo codec in codecs)
             {
                 if (codec.FormatID == format.Guid)
