@@ -50,7 +50,7 @@ namespace Utilities.AesHelper
 
         private static int charToByte(char c)
         {
-            return (byte)"0123456789abcdef".IndexOf(c);
+            return (byte)"0123456789abcdef".IndexOf(char.ToLowerInvariant(c));
         }
 
         /// <summary>
