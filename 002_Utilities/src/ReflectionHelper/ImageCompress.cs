@@ -16,8 +16,7 @@ namespace Utilities.ReflectionHelper
         {
             using (var srcBmp = new System.Drawing.Bitmap(img))
             {
-                // 原格式没有编码器（如 Icon、内存位图）时按 JPEG 编码
-                ImageCodecInfo myImageCodecInfo = GetEncoder(img.RawFormat) ?? GetEncoder(ImageFormat.Jpeg);
+                ImageCodecInfo myImageCodecInfo = GetEncoder(img.RawFormat);
                 Encoder myEncoder = Encoder.Quality;
                 EncoderParameters myEncoderParameters = new EncoderParameters(1);
                 EncoderParameter myEncoderParameter = new EncoderParameter(myEncoder, quality);
