@@ -23,9 +23,15 @@ namespace Utilities.ReflectionHelper
                 myEncoderParameters.Param[0] = myEncoderParameter;
                 using (var stream = new MemoryStream())
                 {
-                    srcBmp.Save(stream, myImageCodecInfo, myEncoderParameters);
-                    myEncoderParameters.Dispose();
-                    myEncoderParameter.Dispose();
+                    try
+                    {
+                        srcBmp.Save(stream, myImageCodecInfo, myEncoderParameters);
+                    }
+                    finally
+                    {
+                        myEncoderParameters.Dispose();
+                        myEncoderParameter.Dispose();
+                    }
                     return stream.ToArray();
                 }
                 
@@ -34,7 +40,7 @@ namespace Utilities.ReflectionHelper
 
         private static ImageCodecInfo GetEncoder(ImageFormat format)
         {
-            ImageCodecInfo[] codecs = ImageCodecInfo.GetImageDecoders();
+            ImageCodecInfo[] codecs = ImageCodecInfo.GetImageEncoders();
             foreach (ImageCodecInfo codec in codecs)
             {
                 if (codec.FormatID == format.Guid)
