@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using HttpService;
 using HttpService.Models;
@@ -124,6 +125,42 @@ namespace SyneRix.Tests
             Assert.Equal(expected, File.ReadAllBytes(stopped));
 
             Assert.False(HttpDownload.Download(url.Replace(orderId, "O1"), TempFile()));
+            var missing = TempFile();
+            File.WriteAllBytes(missing, expected.Take(1000).ToArray());
+            Assert.False(HttpDownload.Download(url.Replace(orderId, "O1"), missing));
+        }
+
+        [Fact]
+        public void ResumeFromAServerThatIgnoresRangeOrSendsNoLengthGetsTheWholeFile()
+        {
+            var body = Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://localhost:8096/");
+            listener.Start();
+            Task.Run(() =>
+            {
+                while (true)
+                {
+                    var c = listener.GetContext();
+                    c.Response.SendChunked = c.Request.Url.AbsolutePath == "/chunked";
+                    c.Response.OutputStream.Write(body, 0, body.Length);
+                    c.Response.Close();
+                }
+            });
+            try
+            {
+                foreach (var path in new[] { "/whole", "/chunked" })
+                {
+                    var file = TempFile();
+                    File.WriteAllBytes(file, body.Take(1000).ToArray());
+                    Assert.True(HttpDownload.Download("http://localhost:8096" + path, file));
+                    Assert.Equal(body, File.ReadAllBytes(file));
+                }
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
     }
 }

@@ -27,9 +27,10 @@ namespace HttpService
             long startPos = 0;
             long fileLength = 0;
             FileStream fStream = null;
+            Stream resStream = null;
             long serverLength = GetHttpLength(url);
 
-            if (serverLength == 745)
+            if (serverLength == 0)
             {
                 LogHelper.Info("远程文件不存在");
                 return false;
@@ -40,8 +41,8 @@ namespace HttpService
                 fStream = File.OpenWrite(localfile);
                 startPos = fStream.Length;
                 // A local file at least as long as the reported server length counts as finished
-                // without any download.
-                if (startPos >= serverLength)
+                // without any download. With no length reported (-1) the download is resumed.
+                if (serverLength != -1 && startPos >= serverLength)
                 {
                     fStream.Close();
                     return true;
@@ -63,9 +64,16 @@ namespace HttpService
                 HttpWebRequest httpReq = (HttpWebRequest)WebRequest.Create(url);
                 if (startPos > 0)
                 {
-                    httpReq.AddRange((int)startPos);
+                    httpReq.AddRange(startPos);
                 }
-                Stream resStream = httpReq.GetResponse().GetResponseStream();
+                HttpWebResponse res = (HttpWebResponse)httpReq.GetResponse();
+                // A server that ignores the Range answers 200 with the whole file: start it again.
+                if (res.StatusCode != HttpStatusCode.PartialContent)
+                {
+                    fStream.SetLength(0);
+                    startPos = 0;
+                }
+                resStream = res.GetResponseStream();
 
                 //download and save
                 byte[] buffer = new byte[512];
@@ -97,6 +105,7 @@ namespace HttpService
                 LogHelper.Error(ex);
                 LogHelper.Info(ex.StackTrace);
                 fStream.Close();
+                resStream?.Close();
                 flag = false;
             }
 
