@@ -156,6 +156,18 @@ namespace SyneRix.Tests
         }
 
         [Fact]
+        public async Task AFailedRequestGivesCodeZeroWithItsMessage()
+        {
+            using (var client = new CustomWebClient<HttpService.Models.Response.CommonResponse>())
+            {
+                var failed = await client.PostTask(new Uri("file:///no/such/folder/x"), "{}");
+
+                Assert.Equal("0", failed.result.code);
+                Assert.Contains("/no/such/folder/x", failed.result.msg);
+            }
+        }
+
+        [Fact]
         public async Task BillingAnswersUnpaidAndRequestsWithoutUserAreRefused()
         {
             var info = await HttpFactory.GetBasicInfo(new CommonRequest { header = A });

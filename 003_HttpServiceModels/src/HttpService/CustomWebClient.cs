@@ -51,7 +51,7 @@ namespace HttpService
                 catch (Exception ex)
                 {
                     LogHelper.Info(ex.StackTrace);
-                    return ("{ \"result\": {\"code\": \"0\",\"msg\": \"" + ex.Message + "\"}, \"content\": {} }").JsonToObject<T>();
+                    return ("{ \"result\": {\"code\": \"0\",\"msg\": " + ex.Message.ObjectToJson() + "}, \"content\": {} }").JsonToObject<T>();
                 }
             });
         }
