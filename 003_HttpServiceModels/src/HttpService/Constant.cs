@@ -148,7 +148,10 @@ namespace HttpService
                 XmlDocument doc = new XmlDocument();
                 // Malformed XML makes Load throw, which also lands in the catch with every address
                 // null.
-                doc.Load(manifestResourceStream);
+                using (manifestResourceStream)
+                {
+                    doc.Load(manifestResourceStream);
+                }
 
                 // These XPath paths start at the document, so the root element must be named
                 // AppSettings, and element names are case-sensitive. A missing element makes
