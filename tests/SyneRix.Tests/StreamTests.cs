@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using HttpService;
 using HttpService.Models;
 using HttpService.Models.Request;
+using SharedStructure.ModelBase;
 using Utilities.AesHelper;
 using Xunit;
 using static SyneRix.Tests.ApiServerFixture;
@@ -143,6 +144,7 @@ namespace SyneRix.Tests
                 {
                     var c = listener.GetContext();
                     c.Response.SendChunked = c.Request.Url.AbsolutePath == "/chunked";
+                    if (!c.Response.SendChunked) c.Response.ContentLength64 = body.Length;
                     c.Response.OutputStream.Write(body, 0, body.Length);
                     c.Response.Close();
                 }
@@ -156,6 +158,10 @@ namespace SyneRix.Tests
                     Assert.True(HttpDownload.Download("http://localhost:8096" + path, file));
                     Assert.Equal(body, File.ReadAllBytes(file));
                 }
+                var track = new FileDownload { localfile = TempFile() };
+                File.WriteAllBytes(track.localfile, body.Take(1000).ToArray());
+                Assert.True(track.Download("http://localhost:8096/whole.wav"));
+                Assert.Equal(body, File.ReadAllBytes(track.localfile + ".wav"));
             }
             finally
             {

@@ -70,7 +70,14 @@ namespace SharedStructure.ModelBase
                     {
                         httpReq.AddRange(fileLength);
                     }
-                    resStream = httpReq.GetResponse().GetResponseStream();
+                    HttpWebResponse res = (HttpWebResponse)httpReq.GetResponse();
+                    // A server that ignores the Range answers 200 with the whole file: start it again.
+                    if (res.StatusCode != HttpStatusCode.PartialContent)
+                    {
+                        fStream.SetLength(0);
+                        fileLength = 0;
+                    }
+                    resStream = res.GetResponseStream();
 
                     byte[] buffer = new byte[512];
                     int downLength;
