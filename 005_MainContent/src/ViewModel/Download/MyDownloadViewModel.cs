@@ -75,14 +75,9 @@ namespace MainContent.ViewModel.Download
                             downList.Remove(currentFile);
                             // A running download frees its slot, so the first waiting one starts
                             // now, as on a completion in PercentTimer_Tick.
-                            var next = downList.FirstOrDefault(x => x.waited);
-                            if (!currentFile.waited && next != null)
+                            if (!currentFile.waited)
                             {
-                                Task.Run(() =>
-                                {
-                                    next.Download(next.downloadUrl);
-                                });
-                                next.waited = false;
+                                StartNextWaiting();
                             }
                         }
                     });
@@ -164,14 +159,9 @@ namespace MainContent.ViewModel.Download
                             currentFile.delete = true;
                             downList.Remove(currentFile);
                             // As in PauseCommand, a freed slot starts the first waiting download.
-                            var next = downList.FirstOrDefault(x => x.waited);
-                            if (!currentFile.waited && next != null)
+                            if (!currentFile.waited)
                             {
-                                Task.Run(() =>
-                                {
-                                    next.Download(next.downloadUrl);
-                                });
-                                next.waited = false;
+                                StartNextWaiting();
                             }
                         }
 
@@ -318,27 +308,23 @@ namespace MainContent.ViewModel.Download
                     }
                 }
 
-                // Visible here shows the empty-list state, not the data.
-                HaveData = DownloadTracks.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
-                if (!percentTimer.IsEnabled)
-                {
-                    percentTimer.Start();
-                }
-
-                EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Collapsed);
-
             }
             catch (Exception ex)
             {
-                // The error is logged, and the tracks read so far are shown and polled as above.
                 LogHelper.Error(ex);
                 LogHelper.Info(ex.StackTrace);
+            }
+            finally
+            {
+                // Also after a failure, the tracks read so far are shown and polled, and the
+                // loading overlay is not left on screen. Visible here shows the empty-list state,
+                // not the data.
                 HaveData = DownloadTracks.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
                 if (!percentTimer.IsEnabled)
                 {
                     percentTimer.Start();
                 }
-                // Hides the loading overlay on any failure so it is not left on screen.
+
                 EventAggregator.GetEvent<ShowLoadingPageEvent>().Publish(Visibility.Collapsed);
             }          
         }
@@ -377,17 +363,7 @@ namespace MainContent.ViewModel.Download
                         {
                             track.downloadState = (int)DownloadState.Downloaded;
                             downList.Remove(currentTrack);
-                            var next = downList.FirstOrDefault(x => x.waited);
-                            if (next != null)
-                            {
-                                Task.Run(() =>
-                                {
-                                    next.Download(next.downloadUrl);
-                                });
-                                // Cleared so the same queued entry is not started twice by later
-                                // completions.
-                                next.waited = false;
-                            }
+                            StartNextWaiting();
 
                             if (downList.Count == 0)
                             {
@@ -405,6 +381,23 @@ namespace MainContent.ViewModel.Download
 
 
 
+
+        /// <summary>
+        /// Starts the first waiting download, if any. Its waited flag is cleared so the same queued
+        /// entry is not started twice by later completions.
+        /// </summary>
+        private void StartNextWaiting()
+        {
+            var next = downList.FirstOrDefault(x => x.waited);
+            if (next != null)
+            {
+                Task.Run(() =>
+                {
+                    next.Download(next.downloadUrl);
+                });
+                next.waited = false;
+            }
+        }
 
         /// <summary>
         /// Only polling stops. Downloads already running keep running.
